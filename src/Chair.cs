@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// Purchasable chair definition created from the Custom Objects menu.
+/// </summary>
+[CreateAssetMenu(fileName = "Chair", menuName = "Custom Objects/Chair", order = 1)]
+public class Chair : ScriptableObject
+{
+	public string NameEng;
+	public string NameRu;
+	public int Price;
+	public Sprite ChairSprite;
+}
