@@ -68,7 +68,7 @@ public class AdsController : MonoBehaviour
 			{
 				DordevelLocator.getPlugin().ShowWA();
 			}
-			else if (num == PlayerType.Notpaying)
+			else if (num == PlayerType.Free)
 			{
 				DordevelLocator.getPlugin().ShowInterstitial();
 			}

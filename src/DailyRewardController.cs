@@ -17,7 +17,7 @@ public class DailyRewardController : MonoBehaviour
         if (dailyTimer == null)
         {
             // 86400 seconds is one day.
-            ServiceLocator.Instance.TimeController.CreateTimer<DailyTimer>(86400, 0);
+            dailyTimer = ServiceLocator.Instance.TimeController.CreateTimer<DailyTimer>(86400, 0);
         }
 
         ServiceLocator.Instance.TimeController.SubscribeToEvent(Handler);
@@ -47,8 +47,8 @@ public class DailyRewardController : MonoBehaviour
                     return;
                 }
                 
-                //Result state reached and last reward finished
-                if (locationController.GetState() == LocationController.State.Result &&
+                //Idle state reached and last reward finished
+                if (locationController.GetState() == LocationScene.LocationState.Idle &&
                     locationController.RewardController.FinalSlide.Finished)
                 {
                     lastLevel = dailyTimer.RewardLevel;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using Spine.Unity;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Wazzapps;
+using Dordevel;
 using Random = System.Random;
 
 public class LocationController : MonoBehaviour
@@ -323,7 +323,7 @@ public class LocationController : MonoBehaviour
 
             // The video offer is logged only for rarity above 0, after the early tutorial, and
             // when the search ends later than one minute before now.
-            if (_workTimer.ChestRarity > 0 && _tutorial.CurrentStep() > 2 && _workTimer.TimeEnd > ServiceLocator.Instance.TimeController.GetCurrentTime() - 60 && WazzappsLocator.getPlugin().IsRewardedVideoLoaded)
+            if (_workTimer.ChestRarity > 0 && _tutorial.CurrentStep() > 2 && _workTimer.TimeEnd > ServiceLocator.Instance.TimeController.GetCurrentTime() - 60 && DordevelLocator.getPlugin().IsRewardedVideoLoaded)
             {
                 Amplitude.Instance.logEvent("Video_Availiable", new Dictionary<string, object>
                 {
@@ -929,7 +929,7 @@ public class LocationController : MonoBehaviour
                 {"chestLevel", rare}
             });
 
-            if (_tutorial.CurrentStep() > 2 && rare > 0 && WazzappsLocator.getPlugin().IsRewardedVideoLoaded)
+            if (_tutorial.CurrentStep() > 2 && rare > 0 && DordevelLocator.getPlugin().IsRewardedVideoLoaded)
             {
                 Amplitude.Instance.logEvent("Video_Availiable", new Dictionary<string, object>
                 {
@@ -1182,7 +1182,7 @@ public class LocationController : MonoBehaviour
     /// </summary>
     public void SkipBreeding()
     {
-        WazzappsLocator.getPlugin().ShowRewardedVideoAd(result =>
+        DordevelLocator.getPlugin().ShowRewardedVideoAd(result =>
         {
             if (result)
             {
@@ -1202,7 +1202,7 @@ public class LocationController : MonoBehaviour
                     ServiceLocator.Instance.Profile.SaveTimers();
 
                     if (_workTimer.TimeEnd > ServiceLocator.Instance.TimeController.GetCurrentTime() &&
-                        WazzappsLocator.getPlugin().IsRewardedVideoLoaded)
+                        DordevelLocator.getPlugin().IsRewardedVideoLoaded)
                     {
                         Amplitude.Instance.logEvent("Video_Availiable", new Dictionary<string, object>
                         {

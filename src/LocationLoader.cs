@@ -1,4 +1,3 @@
-using Userdata;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

@@ -1,5 +1,3 @@
-using Libraries;
-using SimpleJSON;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;

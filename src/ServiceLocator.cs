@@ -76,7 +76,7 @@ public class ServiceLocator : MonoBehaviour
 	public void Start()
 	{
         // Hide the bottom banner
-        Wazzapps.WazzappsLocator.getPlugin().HideBanner();
+        Dordevel.DordevelLocator.getPlugin().HideBanner();
 
         // Prepare amplitude session data
         // Find total cat number

@@ -1,0 +1,9 @@
+using System;
+
+/// <summary>
+/// The running sale's end.
+/// </summary>
+[Serializable]
+public class SalesTimer : TimerObject
+{
+}

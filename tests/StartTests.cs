@@ -1,0 +1,21 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>The jobs outside a location: boot, the intro comic, the top bar, popups, ads, conversion.</summary>
+	public class StartTests
+	{
+		[Fact]
+		public void BootSavesAFreshProfileAndShowsTheMoney()
+		{
+			using var s = new Session();
+			Assert.Equal(300, s.Profile.CurrentMoney());
+			Assert.Contains("\"_money\":300", PlayerPrefs.GetString("Profile"));
+			Assert.Equal("300", ServiceLocator.Instance.SceneController.MoneyText.text);
+			Assert.Contains("[Amplitude] Session Start {count: 0, playerMoney: 300", s.Output);
+		}
+	}
+}
