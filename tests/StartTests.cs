@@ -17,5 +17,13 @@ namespace Tests
 			Assert.Equal("300", ServiceLocator.Instance.SceneController.MoneyText.text);
 			Assert.Contains("[Amplitude] Session Start {count: 0, playerMoney: 300", s.Output);
 		}
+
+		[Fact]
+		public void AfterTutorialSeatingTwoCatsOpensTheChestChoice()
+		{
+			using var s = Session.AfterTutorial();
+			s.Run("wait 6", "drag Cat0 Chair0", "drag Cat1 Chair1", "wait 1");
+			Assert.True(s.Shows("ChooseChestPopup"));
+		}
 	}
 }
