@@ -90,7 +90,7 @@ namespace GamePlayer
 					Press(new Vector2(Screen.width / 2f, Screen.height / 2f), new Vector2(Number(w[1]), Number(w[2])));
 					break;
 				case "call":
-					Call(Find(w[1]), w[2], w.Skip(3).ToArray());
+					Call(Find(w[1], true), w[2], w.Skip(3).ToArray());
 					Engine.Step();
 					break;
 				case "show":
@@ -111,9 +111,10 @@ namespace GamePlayer
 
 		/// <summary>
 		/// An active object by name; "(Clone)" may be left out; A/B picks by path, Name#2 the third of
-		/// equals.
+		/// equals. A button may reach an inactive object (a popup it opens): with inactive, one is
+		/// taken when no active object has the name.
 		/// </summary>
-		public GameObject Find(string name)
+		public GameObject Find(string name, bool inactive = false)
 		{
 			int index = 0;
 			int hash = name.LastIndexOf('#');
@@ -122,17 +123,26 @@ namespace GamePlayer
 				index = int.Parse(name.Substring(hash + 1));
 				name = name.Substring(0, hash);
 			}
-			var active = Engine.LiveObjects().Where(go => go.activeInHierarchy).ToList();
-			var found = active.Where(go => PathOf(go).EndsWith("/" + name) || PathOf(go) == name).ToList();
-			if (found.Count == 0)
+			var found = Match(Engine.LiveObjects().Where(go => go.activeInHierarchy).ToList(), name);
+			if (found.Count == 0 && inactive)
 			{
-				found = active.Where(go => PathOf(go).Replace("(Clone)", "").EndsWith("/" + name) || PathOf(go).Replace("(Clone)", "") == name).ToList();
+				found = Match(Engine.LiveObjects().ToList(), name);
 			}
 			if (index >= found.Count)
 			{
 				throw new ArgumentException("no active object " + name + (hash > 0 ? "#" + index : ""));
 			}
 			return found[index];
+		}
+
+		private static List<GameObject> Match(List<GameObject> objects, string name)
+		{
+			var found = objects.Where(go => PathOf(go).EndsWith("/" + name) || PathOf(go) == name).ToList();
+			if (found.Count == 0)
+			{
+				found = objects.Where(go => PathOf(go).Replace("(Clone)", "").EndsWith("/" + name) || PathOf(go).Replace("(Clone)", "") == name).ToList();
+			}
+			return found;
 		}
 
 		private static string PathOf(GameObject go)
