@@ -231,6 +231,8 @@ public class LocationController : MonoBehaviour
         LocationTutorial = GetComponent<LocationTutorial>();
         LocationTutorial.Initialize(_cats, Chairs);
         LocationTutorial.StartTutorialEvent();
+        // A move timer saved with the others comes back on a restart; it is stopped so one timer paces the cats.
+        ServiceLocator.Instance.TimeController.GetTimers().ForEach(t => { if (t is CatsMoveTimer) t.Stop(); });
         _moveTimer = ServiceLocator.Instance.TimeController
             .CreateTimer<CatsMoveTimer>(5f);
     }
@@ -648,7 +650,7 @@ public class LocationController : MonoBehaviour
 
                 for (int i = 0; i < _cats.Count; i++)
                 {
-                    catIndex = (catIndex + i) % _cats.Count;
+                    catIndex = (catIndex + 1) % _cats.Count;
                     idleCatsExist = !_cats[catIndex].IsIdle();
 
                     if (idleCatsExist) break;
