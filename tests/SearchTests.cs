@@ -63,6 +63,12 @@ namespace Tests
 			s.Run("call ComicExplainerPopup Hide", "wait 2");
 			Assert.True(s.Shows("Chair0") && s.Shows("Chair1") && s.Shows("TutorialChairsPopup"));
 			Assert.False(s.Shows("ComicExplainerPopup"));
+			s.Run("drag Cat0 Chair0", "drag Cat1 Chair1", "wait 1", "call PopupChest1 UpgradeChest", "call PopupChest1 UpgradeChest");
+			Assert.Equal("GOLDEN CHEST", Text(s, "PopupChest1/ChestName"));
+			Assert.Equal(300, s.Profile.CurrentMoney());
+			s.Run("call PopupChest1 TakeChest");
+			Assert.Equal(2, WorkTimer().ChestRarity);
+			Assert.InRange(WorkTimer().TimeEnd - Now(), 9, 10);
 			Assert.DoesNotContain("Exception", s.Output);
 		}
 
