@@ -138,7 +138,7 @@ public class PopupDailyReward : MonoBehaviour
 			coinReward = 0;
 			break;
 		}
-		// Only the chest day swaps the title to the chest sprite; nothing here switches it back.
+		// The chest day swaps the coins title for the chest sprite; coin days show the coins title.
 		if (dailyTimer.RewardLevel == 4)
 		{
 			CoinsRewardTitle.SetActive(value: false);
@@ -147,6 +147,7 @@ public class PopupDailyReward : MonoBehaviour
 		}
 		else
 		{
+			CoinsRewardTitle.SetActive(value: true);
 			CurrentReward.text = coinReward.ToString();
 		}
 	}
