@@ -172,9 +172,8 @@ public class Profile : IProfile
 				continue;
 			if(list[i].Done)
 				continue;
-			// The key uses the list index i, not count, so skipped entries leave gaps; LoadProfile
-			// reads keys 0 to count-1 and skips empty strings.
-			SPlayerPrefs.SetString(string.Format("Timer {0}", i), list[i].Serialize());
+			// The key uses count, so the saved timers fill keys 0 to count-1, which LoadProfile reads.
+			SPlayerPrefs.SetString(string.Format("Timer {0}", count), list[i].Serialize());
 
 			count++;
 		}
