@@ -23,13 +23,17 @@ public class RewardController : MonoBehaviour
 	public int AddReward(RewardItem item)
 	{
 		_activeRewards.Add(item);
-		// The slot number is the list position after adding, so saved keys run 0..n-1;
-		// FinishReward removes from the list without renumbering, so a later AddReward can reuse a
-		// slot still held by another pending item.
-		SPlayerPrefs.SetInt($"reward item {_activeRewards.Count - 1} type", (int) item.TypeOfReward);
-		SPlayerPrefs.SetInt($"reward item {_activeRewards.Count - 1} amount", item.GetAmount());
-		SPlayerPrefs.SetInt($"reward item {_activeRewards.Count - 1} location", _locationID);
-		return _activeRewards.Count - 1;
+		// The slot is the first one no pending item holds (of any location), so no saved item is
+		// overwritten and FinishReward frees it for the next.
+		var slot = 0;
+		while (SPlayerPrefs.HasKey($"reward item {slot} type"))
+		{
+			slot++;
+		}
+		SPlayerPrefs.SetInt($"reward item {slot} type", (int) item.TypeOfReward);
+		SPlayerPrefs.SetInt($"reward item {slot} amount", item.GetAmount());
+		SPlayerPrefs.SetInt($"reward item {slot} location", _locationID);
+		return slot;
 	}
 	
 	public void FinishReward(RewardItem item)
