@@ -57,11 +57,10 @@ public class SalesController : MonoBehaviour
         // The sale timer is found among the restored timers by its type name.
         salesTimer = (SalesTimer)ServiceLocator.Instance.TimeController.GetTimers().Find(timer => timer.Type == "SalesTimer");
 
-        if (salesTimer != null)
-        {
-            ServiceLocator.Instance.TimeController.SubscribeToEvent(Handler);
-        }
-        else if (currentSalesIndex == 0)
+        // Subscribed with or without a running sale, so a sale StartNewSale starts later ends too.
+        ServiceLocator.Instance.TimeController.SubscribeToEvent(Handler);
+
+        if (salesTimer == null && currentSalesIndex == 0)
         {
             PlayerPrefs.SetInt(string.Format("Sales Number {0}", currentSalesIndex), 1);
             PlayerPrefs.SetInt("Sales Index", currentSalesIndex + 1);
