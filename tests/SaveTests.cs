@@ -147,11 +147,11 @@ namespace Tests
 			Assert.True(s2.Profile.IsCatUnlocked(0, 3));
 			Assert.True(s2.Shows("ButtonTakeResult"));
 
-			// A profile from a game of three locations gets the fourth.
+			// A profile from an older game of three locations (and no push ids yet) gets the fourth.
 			var bools = string.Join(",", Enumerable.Range(0, 27).Select(i => i < 4 || i == 9 || i == 10 || i == 18 || i == 19 ? "true" : "false"));
 			var counts = string.Join(",", Enumerable.Range(0, 27).Select(i => i < 4 ? "2" : "0"));
 			PlayerPrefs.SetString("Profile", "{\"_money\":777,\"_numberOfLocations\":3,\"_locationsUnlocked\":[true,false,false],\"_locationsPercent\":[0,5,5],"
-				+ "\"_catsUnlocked\":[" + bools + "],\"_catsCount\":[" + counts + "],\"_locationsInProgress\":[true,false,false],\"_pushLocationGUID\":[\"\",\"\",\"\"]}");
+				+ "\"_catsUnlocked\":[" + bools + "],\"_catsCount\":[" + counts + "],\"_locationsInProgress\":[true,false,false]}");
 			using var s3 = s2.Restart();
 			s3.Run("wait 6");
 			Assert.Equal(4, s3.Profile.NumberOfLocations());
