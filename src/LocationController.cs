@@ -231,8 +231,9 @@ public class LocationController : MonoBehaviour
         LocationTutorial = GetComponent<LocationTutorial>();
         LocationTutorial.Initialize(_cats, Chairs);
         LocationTutorial.StartTutorialEvent();
-        _moveTimer = ServiceLocator.Instance.TimeController
-            .CreateTimer<CatsMoveTimer>(5f);
+        // A move timer restored from the save is taken over, so each restart does not add one.
+        _moveTimer = (CatsMoveTimer)ServiceLocator.Instance.TimeController.GetTimers().Find(timer => timer is CatsMoveTimer && !timer.Done)
+            ?? ServiceLocator.Instance.TimeController.CreateTimer<CatsMoveTimer>(5f);
     }
 
     private void CreateCats()

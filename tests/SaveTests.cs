@@ -164,7 +164,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void ASaleEndingDuringASearchKeepsTheSearchForTheNextStart()
+		public void TimersComeBackOnceOnTheNextStartAfterASaleEndsDuringASearch()
 		{
 			using var s = Session.AfterTutorial();
 			s.Run("wait 6", "away 86380");
@@ -177,6 +177,8 @@ namespace Tests
 			Assert.DoesNotContain("Exception", s1.Output);
 			Assert.NotNull(Location.GetWorkTimer());
 			Assert.Equal(1, Location.Chairs[1].GetCat().CatID);
+			// One wandering timer, as before the restart: cats still move every 5 seconds.
+			Assert.Single(ServiceLocator.Instance.TimeController.GetTimers().OfType<CatsMoveTimer>());
 		}
 
 		[Fact]
