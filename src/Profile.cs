@@ -226,7 +226,7 @@ public class Profile : IProfile
 				this._locationsPercent[i] = p._locationsPercent[i];
 				this._locationsInProgress[i] = p._locationsInProgress[i];
 				this._locationsUnlocked[i] = p._locationsUnlocked[i];
-				this._pushLocationGUID[i] = p._pushLocationGUID[i];
+				this._pushLocationGUID[i] = p._pushLocationGUID?[i];
 				for(int j = 0; j < 9; j++)
 				{
 					this._catsUnlocked[i*9+j] = p._catsUnlocked[i*9+j];
