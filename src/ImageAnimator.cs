@@ -1,22 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// Plays Frames once on the SpriteRenderer on the same object, one frame every FrameTime seconds.
+/// Plays Frames once on the SpriteRenderer on the same object.
 /// </summary>
-public class ImageAnimator : MonoBehaviour
+public class ImageAnimator : FrameAnimator
 {
-    public Sprite[] Frames;
-
-    public float FrameTime = 0.05f;
-
-    private SpriteRenderer _renderer;
-
-    private int _frame;
-
-    private float _elapsed;
-
-    private bool _playing;
-
     /// <summary>
     /// Plays from the first frame.
     /// </summary>
@@ -28,37 +16,12 @@ public class ImageAnimator : MonoBehaviour
         ShowFrame();
     }
 
-    private void Update()
+    protected override void Show(Sprite frame)
     {
-        if (!_playing)
+        var spriteRenderer = GetComponent<SpriteRenderer>();
+        if (spriteRenderer != null)
         {
-            return;
-        }
-        _elapsed += Time.deltaTime;
-        while (_playing && _elapsed >= FrameTime)
-        {
-            _elapsed -= FrameTime;
-            if (_frame >= Frames.Length - 1)
-            {
-                _playing = false;
-            }
-            else
-            {
-                _frame++;
-            }
-        }
-        ShowFrame();
-    }
-
-    private void ShowFrame()
-    {
-        if (_renderer == null)
-        {
-            _renderer = GetComponent<SpriteRenderer>();
-        }
-        if (_renderer != null && Frames != null && _frame < Frames.Length)
-        {
-            _renderer.sprite = Frames[_frame];
+            spriteRenderer.sprite = frame;
         }
     }
 }

@@ -2,22 +2,10 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Plays Frames once on the Image on the same object, one frame every FrameTime seconds.
+/// Plays Frames once on the Image on the same object.
 /// </summary>
-public class UIImageAnimator : MonoBehaviour
+public class UIImageAnimator : FrameAnimator
 {
-    public Sprite[] Frames;
-
-    public float FrameTime = 0.05f;
-
-    private Image _image;
-
-    private int _frame;
-
-    private float _elapsed;
-
-    private bool _playing;
-
     public void StartAnimation()
     {
         _playing = true;
@@ -38,37 +26,12 @@ public class UIImageAnimator : MonoBehaviour
         ShowFrame();
     }
 
-    private void Update()
+    protected override void Show(Sprite frame)
     {
-        if (!_playing || Frames == null || Frames.Length == 0)
+        var image = GetComponent<Image>();
+        if (image != null)
         {
-            return;
-        }
-        _elapsed += Time.deltaTime;
-        while (_playing && _elapsed >= FrameTime)
-        {
-            _elapsed -= FrameTime;
-            if (_frame >= Frames.Length - 1)
-            {
-                _playing = false;
-            }
-            else
-            {
-                _frame++;
-            }
-        }
-        ShowFrame();
-    }
-
-    private void ShowFrame()
-    {
-        if (_image == null)
-        {
-            _image = GetComponent<Image>();
-        }
-        if (_image != null && Frames != null && _frame < Frames.Length)
-        {
-            _image.sprite = Frames[_frame];
+            image.sprite = frame;
         }
     }
 }
