@@ -191,6 +191,17 @@ namespace GamePlayer
 
 		private void Drag(GameObject go, GameObject target)
 		{
+			TouchMove(go, ScreenPoint(target), target);
+		}
+
+		private void Swipe(GameObject go, float dx, float dy)
+		{
+			TouchMove(go, ScreenPoint(go) + new Vector2(dx, dy), null);
+		}
+
+		/// <summary>Touch the object, move the pressed pointer to a point (over a target: onto it), let go.</summary>
+		private void TouchMove(GameObject go, Vector2 to, GameObject target)
+		{
 			if (!Touchable(go))
 			{
 				return;
@@ -199,8 +210,8 @@ namespace GamePlayer
 			Input.SetPointer(from, true);
 			Engine.SendMessage(go, "OnMouseDown");
 			Engine.Step();
-			Move(from, ScreenPoint(target));
-			bool over = target.GetComponent<Collider2D>() != null && target.GetComponent<Collider2D>().enabled;
+			Move(from, to);
+			bool over = target != null && target.GetComponent<Collider2D>() != null && target.GetComponent<Collider2D>().enabled;
 			if (over)
 			{
 				Engine.SendMessage(target, "OnMouseEnter");
@@ -212,22 +223,6 @@ namespace GamePlayer
 			{
 				Engine.SendMessage(target, "OnMouseExit");
 			}
-			Engine.Step();
-		}
-
-		private void Swipe(GameObject go, float dx, float dy)
-		{
-			if (!Touchable(go))
-			{
-				return;
-			}
-			var from = ScreenPoint(go);
-			Input.SetPointer(from, true);
-			Engine.SendMessage(go, "OnMouseDown");
-			Engine.Step();
-			Move(from, from + new Vector2(dx, dy));
-			Engine.SendMessage(go, "OnMouseUp");
-			Input.SetPointer(Input.mousePosition, false);
 			Engine.Step();
 		}
 
