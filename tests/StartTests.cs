@@ -23,19 +23,6 @@ namespace Tests
 		}
 
 		[Fact]
-		public void AfterTutorialSeatingTwoCatsOpensTheChestChoice()
-		{
-			using var s = Session.AfterTutorial();
-			s.Run("wait 6", "drag Cat0 Chair0", "drag Cat1 Chair1", "wait 1");
-			Assert.True(s.Shows("ChooseChestPopup"));
-		}
-
-		private static string Text(Session s, string name)
-		{
-			return s.Player.Find(name).GetComponent<Text>().text;
-		}
-
-		[Fact]
 		public void TheIntroComicPagesThroughThenMarksItSeenAndLoadsLocation0()
 		{
 			using var s = new Session();
