@@ -22,6 +22,11 @@ namespace Tests
 			Assert.Contains("[Amplitude] Session Start {count: 0, playerMoney: 300", s.Output);
 		}
 
+		private static string Text(Session s, string name)
+		{
+			return s.Player.Find(name).GetComponent<Text>().text;
+		}
+
 		[Fact]
 		public void TheIntroComicPagesThroughThenMarksItSeenAndLoadsLocation0()
 		{
