@@ -70,7 +70,7 @@ namespace UnityEngine
 			_activeSelf = value;
 			if (wasActive && !activeInHierarchy)
 			{
-				Engine.StopCoroutinesUnder(this);
+				Engine.StopInactiveCoroutines();
 			}
 			else if (!wasActive && activeInHierarchy)
 			{

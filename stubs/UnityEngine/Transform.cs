@@ -166,7 +166,7 @@ namespace UnityEngine
 			bool nowActive = go.activeInHierarchy;
 			if (wasActive && !nowActive)
 			{
-				Engine.StopCoroutinesUnder(go);
+				Engine.StopInactiveCoroutines();
 			}
 			else if (!wasActive && nowActive)
 			{
