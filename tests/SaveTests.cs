@@ -126,13 +126,14 @@ namespace Tests
 			s.Run("call Screens ShowShop", "wait 1", "call ShopInApp GivePremiumChest 0", "wait 1");
 
 			// The search goes on with its cats on the chairs, and the bought chest comes over it.
+			int before = Location.GetLeftWorkTime();
 			using var s1 = s.Restart();
 			s1.Run("wait 9");
 			Assert.Equal(0, Location.Chairs[0].GetCat().CatID);
 			Assert.Equal(1, Location.Chairs[1].GetCat().CatID);
-			// About the hour still: the clock starts again from the real time, which the waits outran.
+			// The clock goes on from where the last run left it: never more time left than before.
 			int left = Location.GetLeftWorkTime();
-			Assert.InRange(left, 3580, 3620);
+			Assert.InRange(left, before - 12, before - 9);
 			s1.Run("wait 3");
 			Assert.InRange(Location.GetLeftWorkTime(), left - 4, left - 2);
 			Assert.True(s1.Shows("FinalSlide/Container/NewCatItem"));

@@ -18,10 +18,13 @@ namespace UnityEngine
 		const string IntsSection = "ints";
 		const string FloatsSection = "floats";
 		const string StringsSection = "strings";
+		const string ClockLeadKey = "clockLead";
 
 		static readonly object gate = new object();
 		static readonly Dictionary<string, object> values = new Dictionary<string, object>();
 		static string filePath;
+		/// <summary>The engine's clock lead that the file kept (Engine.ClockLead); 0 without one.</summary>
+		internal static double clockLead;
 
 		/// <summary>
 		/// For the host: forgets every key, then reads the keys saved in the file at path if there is
@@ -33,6 +36,7 @@ namespace UnityEngine
 			lock (gate)
 			{
 				values.Clear();
+				clockLead = 0;
 				filePath = path;
 				if (path == null || !File.Exists(path))
 				{
@@ -59,6 +63,10 @@ namespace UnityEngine
 				if (root.ValueKind != JsonValueKind.Object)
 				{
 					throw new FormatException("not a JSON object");
+				}
+				if (root.TryGetProperty(ClockLeadKey, out JsonElement lead))
+				{
+					clockLead = lead.GetDouble();
 				}
 				if (root.TryGetProperty(IntsSection, out JsonElement ints))
 				{
@@ -87,7 +95,10 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Writes every key to the host's file, if it gave one: {"ints": {...}, "floats": {...}, "strings": {...}}.</summary>
+		/// <summary>
+		/// Writes every key to the host's file, if it gave one, with the engine's clock lead:
+		/// {"ints": {...}, "floats": {...}, "strings": {...}, "clockLead": seconds}.
+		/// </summary>
 		public static void Save()
 		{
 			lock (gate)
@@ -144,6 +155,7 @@ namespace UnityEngine
 						}
 					}
 					writer.WriteEndObject();
+					writer.WriteNumber(ClockLeadKey, Engine.ClockLead);
 					writer.WriteEndObject();
 				}
 				File.Move(temporary, filePath, true);
