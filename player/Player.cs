@@ -19,9 +19,10 @@ namespace GamePlayer
 			get { return Engine.QuitRequested; }
 		}
 
-		public void Boot(string prefsPath)
+		public void Boot(string prefsPath, string wwwRoot = null)
 		{
 			Engine.Reset(prefsPath);
+			Engine.WwwRoot = wwwRoot;
 			GameAssets.Register();
 			Engine.RegisterScene("Main", MainSceneBuilder.Build);
 			Engine.RegisterScene("Comic", ComicSceneBuilder.Build);
@@ -262,7 +263,7 @@ namespace GamePlayer
 			Engine.Step();
 		}
 
-		/// <summary>A UI button: the method on the object's component that has it.</summary>
+		/// <summary>A UI button: the method on the object's component that has it; what it returns is printed.</summary>
 		private void Call(GameObject go, string method, string[] args)
 		{
 			foreach (var c in go.GetComponents<MonoBehaviour>())
@@ -282,7 +283,11 @@ namespace GamePlayer
 				}
 				try
 				{
-					m.Invoke(c, values);
+					var result = m.Invoke(c, values);
+					if (m.ReturnType != typeof(void))
+					{
+						Engine.Output.WriteLine("= " + Convert.ToString(result, CultureInfo.InvariantCulture));
+					}
 				}
 				catch (TargetInvocationException e)
 				{

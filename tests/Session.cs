@@ -16,12 +16,12 @@ namespace Tests
 		public readonly Player Player = new Player();
 		public readonly string PrefsPath;
 
-		public Session(string prefsPath = null)
+		public Session(string prefsPath = null, string wwwRoot = null)
 		{
 			PrefsPath = prefsPath ?? Path.Combine(Path.GetTempPath(), "cats-" + Guid.NewGuid().ToString("N") + ".prefs");
 			Engine.Output = _output;
 			UnityEngine.Random.InitState(7);
-			Player.Boot(PrefsPath);
+			Player.Boot(PrefsPath, wwwRoot);
 		}
 
 		/// <summary>Runs the commands, one a line, and returns what they printed.</summary>

@@ -1,8 +1,8 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.Json.Nodes;
-using CurrencyConversion;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -176,14 +176,25 @@ namespace Tests
 		}
 
 		[Fact]
-		public void ConverterUsesTheCachedRates()
+		public void ConverterGetsItsRatesFromTheFolderAndConvertsFromTheCacheAfterARestart()
 		{
-			using var first = Session.AfterTutorial();
-			PlayerPrefs.SetString("WA_PURCHASE_CURRENCIES_DUMP", "{\"base\":\"USD\",\"date\":\"2026-12-01\",\"rates\":{\"EUR\":0.9}}");
+			var www = Directory.CreateTempSubdirectory("cats-www").FullName;
+			Directory.CreateDirectory(Path.Combine(www, "api.fixer.io"));
+			File.WriteAllText(Path.Combine(www, "api.fixer.io", "latest"), "{\"base\":\"USD\",\"date\":\"2026-12-14\",\"rates\":{\"EUR\":0.9,\"RUB\":75}}");
+			using var first = new Session(wwwRoot: www);
+			var output = first.Run("wait 4", "call Converter Convert 9 EUR", "call Converter Convert 150 RUB", "call Converter Convert 9 XYZ", "call Converter Convert 9 USD");
+			Assert.Single(first.Output.Split('\n'), line => line == "Waiting");
+			Assert.Contains("= 10\n", output);
+			Assert.Contains("= 2\n", output);
+			Assert.Contains("= -1\n", output);
+			Assert.Contains("= 9\n", output);
+
+			// Past the tutorial's first chest, which a start wipes the prefs before, the cached answer serves.
+			PlayerPrefs.SetInt("Tutorial Step 0", 1);
 			using var s = first.Restart();
-			Assert.Equal(9, Converter.Instance.Convert(9, "USD"));
-			Assert.Equal(10, Converter.Instance.Convert(9, "EUR"), 6);
-			Assert.Equal(-1, Converter.Instance.Convert(9, "XYZ"));
+			output = s.Run("wait 4", "call Converter Convert 9 EUR");
+			Assert.DoesNotContain("Waiting", output);
+			Assert.EndsWith("= 10\n", output);
 		}
 
 		[Fact]
