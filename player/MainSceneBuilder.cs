@@ -14,6 +14,8 @@ namespace GamePlayer
 	{
 		public static void Build()
 		{
+			// The converter wakes first, so it reads the cached rates before the profile's first-start wipe.
+			Make.Add<Converter>("Converter");
 			var locator = Make.Add<ServiceLocator>("ServiceLocator");
 			var camera = Make.Add<Camera>("Main Camera", locator.transform);
 			camera.transform.localPosition = new Vector3(0, 0, -10);
@@ -29,7 +31,6 @@ namespace GamePlayer
 			Make.Add<NotificationController>("NotificationController").BigIcon = new Texture2D(1, 1) { name = "BigIcon" };
 			BuildMap();
 			BuildPopups();
-			Make.Add<Converter>("Converter");
 			Make.Sprite("Finger", null, new Vector3(0, -2, -1)).gameObject.AddComponent<Finger>();
 		}
 

@@ -189,8 +189,6 @@ namespace Tests
 			Assert.Contains("= -1\n", output);
 			Assert.Contains("= 9\n", output);
 
-			// Past the tutorial's first chest, which a start wipes the prefs before, the cached answer serves.
-			PlayerPrefs.SetInt("Tutorial Step 0", 1);
 			using var s = first.Restart();
 			output = s.Run("wait 4", "call Converter Convert 9 EUR");
 			Assert.DoesNotContain("Waiting", output);
