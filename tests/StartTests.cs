@@ -196,6 +196,17 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ConverterAsksAgainUntilTheRatesAreAnswered()
+		{
+			var www = Directory.CreateTempSubdirectory("cats-www").FullName;
+			using var s = new Session(wwwRoot: www);
+			s.Run("wait 4");
+			Directory.CreateDirectory(Path.Combine(www, "api.fixer.io"));
+			File.WriteAllText(Path.Combine(www, "api.fixer.io", "latest"), "{\"base\":\"USD\",\"date\":\"2026-12-14\",\"rates\":{\"EUR\":0.9}}");
+			Assert.EndsWith("= 10\n", s.Run("wait 7", "call Converter Convert 9 EUR"));
+		}
+
+		[Fact]
 		public void TheTopBarShowsTheMoneyCheatsOpensSettingsAndTheOfflinePopupAndExits()
 		{
 			using var s = Session.AfterTutorial(3, location1Open: true);
