@@ -171,8 +171,8 @@ public class CardController : MonoBehaviour, IMinigame
 		{
 			currentCard++;
 		}
-		// The round resets once the index reaches the second-to-last card, not the last one.
-		if (currentCard == _cards.Length - 1)
+		// The round resets once the last card has been collected.
+		if (currentCard == _cards.Length)
 		{
 			_reset();
 		}

@@ -93,8 +93,7 @@ public class CatChestBubble : MonoBehaviour
 
     private void OnMouseDown()
     {
-        // Deactivates directly without clearing CurrentShownBubble.
         _cat.Select();
-        gameObject.SetActive(false);
+        Hide();
     }
 }

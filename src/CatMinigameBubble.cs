@@ -21,6 +21,7 @@ public class CatMinigameBubble : MonoBehaviour
     /// </summary>
     public void Show(Cat catInfo)
     {
+        CatMinigameBubble replaced = null;
         if (ServiceLocator.Instance.LocationLoader.GetLocationController().GetLeftWorkTime() < 30)
         {
             return;
@@ -31,10 +32,10 @@ public class CatMinigameBubble : MonoBehaviour
             if (CurrentShownBubble != this)
             {
                 // When another bubble is shown, this one replaces it half the time and otherwise
-                // gives up.
+                // gives up; it is hidden once the guards below have passed.
                 if (UnityEngine.Random.Range(0, 100) < 50)
                 {
-                    CurrentShownBubble.Hide();
+                    replaced = CurrentShownBubble;
                 }
                 else
                 {
@@ -73,6 +74,10 @@ public class CatMinigameBubble : MonoBehaviour
             return;
         }
 
+        if (replaced != null)
+        {
+            replaced.Hide();
+        }
         CurrentShownBubble = this;
         _catIndex = catInfo.CatID;
 

@@ -106,15 +106,15 @@ public class Chest
 		{
 			NumberOfNewCats = new int[0];
 		}
-		// The pity bonus resets on a new cat and otherwise grows by 4, including the special-cat
-		// bonus just added.
+		// The pity bonus resets on a new cat and otherwise grows by 4; the special-cat bonus is not
+		// stored.
 		if (NumberOfNewCats.Length != 0)
 		{
 			ServiceLocator.Instance.Profile.SetLocationPercent(_locationId, 0);
 		}
 		else
 		{
-			ServiceLocator.Instance.Profile.SetLocationPercent(_locationId, percents + 4);
+			ServiceLocator.Instance.Profile.SetLocationPercent(_locationId, ServiceLocator.Instance.Profile.GetLocationPercent(_locationId) + 4);
 		}
 		var param = new Dictionary<string, object>();
 		param.Add("CatNum", _lastOpened + NumberOfNewCats.Length);

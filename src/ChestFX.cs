@@ -118,9 +118,15 @@ public class ChestFX : MonoBehaviour
 
         touched = false;
 
-        // Drags under 50 px count as taps and change nothing; touched is already cleared.
+        // Drags under 50 px count as taps and change nothing but the trail; touched is already
+        // cleared.
         if ((initialPosition - Input.mousePosition).magnitude < 50f)
         {
+            if (spawnedTrails != null)
+            {
+                Destroy(spawnedTrails.gameObject);
+            }
+            spawnedTrails = null;
             return;
         }
 

@@ -169,7 +169,7 @@ public class FinalRewards : MonoBehaviour
 				LeanTween.delayedCall(1.6f, () =>
 				{
 					Chest.gameObject.SetActive(false);
-					Chest.transform.position = _chest0;
+					Chest.transform.localPosition = _chest0;
 					Chest.transform.localScale = Vector3.one * 0.45f;
 					Chest.transform.localRotation = Quaternion.identity;
 					ChestGraphic.loop = true;

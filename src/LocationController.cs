@@ -229,7 +229,7 @@ public class LocationController : MonoBehaviour
     {
         _tutorial = ServiceLocator.Instance.TutorialController;
         LocationTutorial = GetComponent<LocationTutorial>();
-        LocationTutorial.Initialize(_cats, Chairs);
+        LocationTutorial.Initialize(_cats = new List<LocationCat>(), Chairs);
         LocationTutorial.StartTutorialEvent();
         // A move timer saved with the others comes back on a restart; it is stopped so one timer paces the cats.
         ServiceLocator.Instance.TimeController.GetTimers().ForEach(t => { if (t is CatsMoveTimer) t.Stop(); });
@@ -239,7 +239,8 @@ public class LocationController : MonoBehaviour
 
     private void CreateCats()
     {
-        _cats = new List<LocationCat>();
+        // The list handed to the tutorial is filled here.
+        _cats.Clear();
 
         for (var i = 0; i < _location.CatsList.Length; i++)
         {
@@ -820,9 +821,10 @@ public class LocationController : MonoBehaviour
         }
 
         SpawnCat(catId);
-        catId = 0;
+        // SpawnCat inserts the cat at its index, or adds it last.
+        catId = Mathf.Min(catId, _cats.Count - 1);
         var poof= Instantiate(PoofObject,Vector3.zero, Quaternion.identity);
-        poof.transform.SetParent(_cats[_cats.Count-1].transform,false);
+        poof.transform.SetParent(_cats[catId].transform,false);
         poof.transform.localPosition = new Vector3(-0.323f,0.71f,0);
         ServiceLocator.Instance.MusicController.PlaySpawnNewCat();
         // The poof effect is hidden after 2 s rather than destroyed.
@@ -1061,6 +1063,7 @@ public class LocationController : MonoBehaviour
             ServiceLocator.Instance.MusicController.PlayLocationTheme();
 
             _currentMinigame.SetActive(false);
+            Destroy(_currentMinigame);
             _composer.HideForMiniGame(false, null);
             _currentMinigame = null;
 

@@ -151,8 +151,8 @@ public class LocationScene : MonoBehaviour
     }
 
     /// <summary>
-    /// Polls once per second for up to 10 tries; if a rewarded video loads, it swaps to the normal
-    /// timer and shows it, otherwise the current timer is left as it is.
+    /// Polls once per second for up to 10 tries; if a rewarded video loads, it swaps to the tutorial
+    /// timer, shown while the search is in progress, otherwise the current timer is left as it is.
     /// </summary>
     private IEnumerator RefreshRewardedVideoAd()
     {
@@ -164,9 +164,9 @@ public class LocationScene : MonoBehaviour
             if (Dordevel.DordevelLocator.getPlugin().IsRewardedVideoLoaded)
             {
                 ActiveRegionTimer.SetActive(false);
-                ActiveRegionTimer = RegionTimer;
-                ActiveTimerText = TextTime;
-                ActiveRegionTimer.SetActive(true);
+                ActiveRegionTimer = TutorialRegionTimer;
+                ActiveTimerText = TutorialRegionTimerText;
+                ActiveRegionTimer.SetActive(_state == LocationState.InProgress);
                 break;
             }
             if (repeats == 10)

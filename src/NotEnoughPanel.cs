@@ -16,7 +16,6 @@ public class NotEnoughPanel : MonoBehaviour
 	public void ShowAd()
 	{
 		ServiceLocator.Instance.MusicController.PlayClick();
-		ServiceLocator.Instance.MusicController.PlayClick();
 		DordevelLocator.getPlugin().ShowRewardedVideoAd(ResultCallback);
 	}
 

@@ -184,6 +184,7 @@ public class PopupDailyReward : MonoBehaviour
 
 	public void Hide()
 	{
+		IsEnabled = false;
 		ServiceLocator.Instance.LocationLoader.GetLocationController().BlockGameobject.SetActive(value: false);
 		LeanTween.scale(PopupBody, Vector3.zero, 0.5f).setEaseInOutQuad().setOnComplete(() =>
 		{

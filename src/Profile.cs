@@ -305,13 +305,13 @@ public class Profile : IProfile
 	
 	void IProfile.AddCats(int location, int cat, int count)
 	{
-		// The special count rises for cat 10, yet the per-area array is also indexed with 10
-		// below.
-		if(cat == 10)
+		// Special cats (10 and above) share one count; the others count per area.
+		if(cat >= 10)
 		{
 			_specialCatCount+=count;
 		}
-		_catsCount [location * 9 + cat] += count;
+		else
+			_catsCount [location * 9 + cat] += count;
 		SaveProfile ();
 	}
 	

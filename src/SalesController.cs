@@ -73,13 +73,14 @@ public class SalesController : MonoBehaviour
         if (salesTimer != null)
             return;
 
-        // Creates a 24 h timer while either of the two sale slots is still unused.
+        // Creates one 24 h timer when either of the two sale slots is still unused.
         for (int i = 0; i < 2; i++)
         {
             if (!PlayerPrefs.HasKey(string.Format("Sales Number {0}", i)))
             {
                 salesTimer = ServiceLocator.Instance.TimeController.CreateTimer<SalesTimer>(86400);
                 ServiceLocator.Instance.Profile.SaveTimers();
+                break;
             }
         }
     }
