@@ -20,6 +20,7 @@ namespace Minigame.Scratch
         public void Initialize(int cellValue)
         {
             _cellValue = cellValue;
+            _activated = false;
             GetComponent<SpriteRenderer>().color = Color.white;
         }
 
@@ -32,8 +33,8 @@ namespace Minigame.Scratch
         {
             if (!_activated)
             {
-                // A cell stays activated once it has been claimed, so later entries skip the limit
-                // check in TryActivateCell.
+                // A cell stays activated for the round once it has been claimed, so later entries
+                // skip the limit check in TryActivateCell.
                 if (_miniGameController.TryActivateCell(_cellValue))
                 {
                     _activated = true;

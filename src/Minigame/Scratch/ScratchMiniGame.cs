@@ -32,6 +32,8 @@ namespace Minigame.Scratch
             LotteryTicket.sprite = TicketLocale[LocalManager.Ru ? 1 : 0];
             _resultCallback = resultCallback;
             _activatedCellsCount = 0;
+            _reward = 0;
+            _end = false;
             transform.position = new Vector3(12f, 0, 0f);
 
             for (int i = 0; i < Values.Length; i++)
