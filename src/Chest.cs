@@ -114,7 +114,7 @@ public class Chest
 		}
 		else
 		{
-			ServiceLocator.Instance.Profile.SetLocationPercent(_locationId, ServiceLocator.Instance.Profile.GetLocationPercent(_locationId) + 4);
+			ServiceLocator.Instance.Profile.SetLocationPercent(_locationId, profile.GetLocationPercent(_locationId) + 4);
 		}
 		var param = new Dictionary<string, object>();
 		param.Add("CatNum", _lastOpened + NumberOfNewCats.Length);

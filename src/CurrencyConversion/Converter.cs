@@ -82,13 +82,12 @@ namespace CurrencyConversion
 
 		private IEnumerator RatesRequest()
 		{
-			WWW request;
 			string jsonResponse = string.Empty;
 			// The request is repeated every 3 seconds until the response body is non-empty.
 			while (string.Equals(jsonResponse, string.Empty))
 			{
 				Debug.Log("Waiting");
-				request = new WWW("http://api.fixer.io/latest?base=USD");
+				WWW request = new WWW("http://api.fixer.io/latest?base=USD");
 				yield return request;
 				jsonResponse = request.text;
 				yield return new WaitForSeconds(3f);
