@@ -16,7 +16,7 @@ public class CatChestBubble : MonoBehaviour
     private LocationCat _cat;
 
     /// <summary>
-    /// Shows nothing for an inactive or idle cat, or while a work timer exists.
+    /// Shows nothing for an inactive or busy cat, or while a work timer exists.
     /// </summary>
     public void Show(LocationCat cat)
     {
@@ -25,7 +25,7 @@ public class CatChestBubble : MonoBehaviour
             return;
         }
         
-        if (cat.IsIdle())
+        if (cat.IsBusy())
         {
             return;
         }

@@ -65,10 +65,10 @@ public class LocationCat : MonoBehaviour {
 	}
 
 	private float GetSize() {
-		int profit = ServiceLocator.Instance.Profile.GetCatCount(ServiceLocator.Instance.LocationLoader.GetLocationId(), this.catInfo.CatID);
+		int catCount = ServiceLocator.Instance.Profile.GetCatCount(ServiceLocator.Instance.LocationLoader.GetLocationId(), this.catInfo.CatID);
 		// The count grows the cat slowly. 0 gives 0.9, 1 gives 0.9 + sqrt(10) * 0.06 ≈ 1.09, and
 		// 16 gives ≈ 1.28. The 1.5 cap is reached at 100.
-		return 0.9f + Mathf.Sqrt(Mathf.Sqrt(profit * 100)) * 0.06f;
+		return 0.9f + Mathf.Sqrt(Mathf.Sqrt(catCount * 100)) * 0.06f;
 	}
 	public void AddSize() {
 		if (this.transform.localScale.x < 1.5f) {
@@ -175,7 +175,7 @@ public class LocationCat : MonoBehaviour {
 	/// <summary>
 	/// Returns true while the cat is dragged or seated.
 	/// </summary>
-	public bool IsIdle() {
+	public bool IsBusy() {
 		return isBeingDraged || inChair;
 	}
 

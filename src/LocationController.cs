@@ -599,7 +599,7 @@ public class LocationController : MonoBehaviour
     /// </summary>
     private bool CheckChairs()
     {
-        bool chairsFree = true;
+        bool chairsTaken = true;
 
         if (_tutorial.CurrentStep() >= 8 && _tutorial.CurrentStep() < 12)
         {
@@ -608,15 +608,15 @@ public class LocationController : MonoBehaviour
 
         for (int i = 0; i < Chairs.Length; i++)
         {
-            chairsFree = chairsFree && Chairs[i].GetCat() != null;
+            chairsTaken = chairsTaken && Chairs[i].GetCat() != null;
 
-            if (!chairsFree)
+            if (!chairsTaken)
                 break;
         }
 
-        LocationTutorial.ChairsCheckedEvent(chairsFree);
+        LocationTutorial.ChairsCheckedEvent(chairsTaken);
 
-        return chairsFree;
+        return chairsTaken;
     }
 
     /// <summary>
@@ -640,7 +640,7 @@ public class LocationController : MonoBehaviour
 
             int catIndex = UnityEngine.Random.Range(0, _cats.Count);
 
-            if (_cats[catIndex].IsIdle())
+            if (_cats[catIndex].IsBusy())
             {
                 if (_cats[catIndex].IsWorking())
                 {
@@ -652,7 +652,7 @@ public class LocationController : MonoBehaviour
                 for (int i = 0; i < _cats.Count; i++)
                 {
                     catIndex = (catIndex + 1) % _cats.Count;
-                    idleCatsExist = !_cats[catIndex].IsIdle();
+                    idleCatsExist = !_cats[catIndex].IsBusy();
 
                     if (idleCatsExist) break;
                 }
@@ -850,22 +850,22 @@ public class LocationController : MonoBehaviour
     {
         var gridIndex = _grid.GetFreeNode(_cats);
            
-        LocationCat prefab = Instantiate(_location.CatsList[cat].CatPrefab, Constants.VectorZero, Constants.IdentityQuaternion)
+        LocationCat locationCat = Instantiate(_location.CatsList[cat].CatPrefab, Constants.VectorZero, Constants.IdentityQuaternion)
             .GetComponent<LocationCat>();
-        prefab.transform.SetParent(CatsContainer);
-        prefab.Initialize(this, _location.CatsList[cat], (Vector2)_grid.GetNode(gridIndex));
+        locationCat.transform.SetParent(CatsContainer);
+        locationCat.Initialize(this, _location.CatsList[cat], (Vector2)_grid.GetNode(gridIndex));
 
         if (cat < _cats.Count)
         {
-            _cats.Insert(cat, prefab);
+            _cats.Insert(cat, locationCat);
         }
         else
         {
-            _cats.Add(prefab);
+            _cats.Add(locationCat);
         }
 
         _grid.OccupyNode(gridIndex);
-        prefab.SetNodeIndex(gridIndex);
+        locationCat.SetNodeIndex(gridIndex);
 
         _spawnedCat = true;
             
@@ -1192,18 +1192,16 @@ public class LocationController : MonoBehaviour
             if (result)
             {
                 _skipping = true;
-                var currentTime = ServiceLocator.Instance.TimeController.GetCurrentTime();
-                // The current-time read is overwritten here. The skip always removes 1800 s (30
-                // min) from TimeEnd, whatever time remains.
-                currentTime = _workTimer.TimeEnd - 1800d;
-                _composer.AnimateTimer(_workTimer.TimeEnd, currentTime);
+                // The skip always removes 1800 s (30 min) from TimeEnd, whatever time remains.
+                var newTimeEnd = _workTimer.TimeEnd - 1800d;
+                _composer.AnimateTimer(_workTimer.TimeEnd, newTimeEnd);
 
                 // The new TimeEnd is stored only after the 3 s timer animation. Until then
                 // _skipping makes GetLeftWorkTime report 0.
                 LeanTween.delayedCall(3f, () =>
                 {
                     _skipping = false;
-                    _workTimer.TimeEnd = currentTime;
+                    _workTimer.TimeEnd = newTimeEnd;
                     ServiceLocator.Instance.Profile.SaveTimers();
 
                     if (_workTimer.TimeEnd > ServiceLocator.Instance.TimeController.GetCurrentTime() &&

@@ -104,7 +104,7 @@ public class LocationTutorial : MonoBehaviour
             var random = Random.Range(0, n);
             for (var i = 0; i < n; i++)
             {
-                if (!_controller.GetLocationCat(random).IsIdle() && !_controller.GetLocationCat(random).IsWorking())
+                if (!_controller.GetLocationCat(random).IsBusy() && !_controller.GetLocationCat(random).IsWorking())
                 {
                     _controller.GetLocationCat(random).ChestBubbles.Show(_controller.GetLocationCat(random));
                     break;
@@ -276,11 +276,11 @@ public class LocationTutorial : MonoBehaviour
             to = _chairs[1].transform.position;
         }
 
-        if(!_cats[0].IsIdle())
+        if(!_cats[0].IsBusy())
         {
             from = _cats[0].transform.position;
         }
-        else if (!_cats[1].IsIdle())
+        else if (!_cats[1].IsBusy())
         {
             from = _cats[1].transform.position;
         }
