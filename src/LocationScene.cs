@@ -117,10 +117,10 @@ public class LocationScene : MonoBehaviour
 
         if (state == LocationState.InProgress)
         {
-            // A null result, or a timer that is not a CatsWorkTimer, returns before UpdateScene,
-            // so the state is stored but the scene is not refreshed.
-            var t = (CatsWorkTimer)_controller.GetWorkTimer();
-            if (t == null)
+            // A null result returns before UpdateScene, so the state is stored but the scene is not
+            // refreshed.
+            var workTimer = (CatsWorkTimer)_controller.GetWorkTimer();
+            if (workTimer == null)
             {
                 return;
             }
@@ -128,11 +128,11 @@ public class LocationScene : MonoBehaviour
             // The first three searches and chests of rarity 0 use the tutorial timer when a
             // rewarded video is ready; otherwise a poll runs and the current timer stays until
             // then.
-            if (ServiceLocator.Instance.TutorialController.SearchTimes() < 3 || t.ChestRarity == 0)
+            if (ServiceLocator.Instance.TutorialController.SearchTimes() < 3 || workTimer.ChestRarity == 0)
             {
                 if (!Dordevel.DordevelLocator.getPlugin().IsRewardedVideoLoaded)
                 {
-                    StartCoroutine(RefreshRewardedVideoAd());
+                    StartCoroutine(WaitForRewardedVideo());
                 }
                 else
                 {
@@ -154,7 +154,7 @@ public class LocationScene : MonoBehaviour
     /// Polls once per second for up to 10 tries; if a rewarded video loads, it swaps to the tutorial
     /// timer, shown while the search is in progress, otherwise the current timer is left as it is.
     /// </summary>
-    private IEnumerator RefreshRewardedVideoAd()
+    private IEnumerator WaitForRewardedVideo()
     {
         var repeats = 0;
         while (true)
@@ -230,14 +230,7 @@ public class LocationScene : MonoBehaviour
 
     public void HideForTutorial(bool hide)
     {
-        if(hide)
-        {
-            SetNavigationButtonsActive(false);
-        }
-        else
-        {
-            SetNavigationButtonsActive(true);
-        }
+        SetNavigationButtonsActive(!hide);
     }
 
     public void HideForTakingReward(bool hide)
@@ -482,10 +475,10 @@ public class LocationScene : MonoBehaviour
             }
 
             var now = ServiceLocator.Instance.TimeController.GetCurrentTime();
-            var t = _timer.TimeEnd - now;
+            var secondsLeft = _timer.TimeEnd - now;
             // Formats the remaining seconds as mm:ss, for example 125 s gives 02:05; the builder
             // is cleared after each use because it is shared.
-            ActiveTimerText.text = _stringBuilder.Append(((int)t / 60).ToString("00")).Append(":").Append(((int)t % 60).ToString("00")).ToString();
+            ActiveTimerText.text = _stringBuilder.Append(((int)secondsLeft / 60).ToString("00")).Append(":").Append(((int)secondsLeft % 60).ToString("00")).ToString();
             _stringBuilder.Clear();
         }
 
@@ -527,10 +520,10 @@ public class LocationScene : MonoBehaviour
             LeanTween.value(timerParent.gameObject, value => {
                 // The interpolation value runs from 1 to 0, so the shown time counts down from
                 // 'from' to 'to' relative to now; negative values are skipped.
-                var t = to + (from - to) * value - now;
-                if (t >= 0)
+                var secondsLeft = to + (from - to) * value - now;
+                if (secondsLeft >= 0)
                 {
-                    ActiveTimerText.text = _stringBuilder.Append(((int)t / 60).ToString("00")).Append(":").Append(((int)t % 60).ToString("00")).ToString();
+                    ActiveTimerText.text = _stringBuilder.Append(((int)secondsLeft / 60).ToString("00")).Append(":").Append(((int)secondsLeft % 60).ToString("00")).ToString();
                 }
 
                 _stringBuilder.Clear();

@@ -17,9 +17,9 @@ public class MapController : MonoBehaviour
     public GameObject TutorialMessage;
     public LocalText TutorialMessageText;
 
-    private float _t2 = 1;
-    private Vector2 _initialPosition, _previousPosition, _vector, _displacement;
-    private float _t;
+    private float _teleport = 1;
+    private Vector2 _initialPosition, _previousPosition, _scrollVelocity, _displacement;
+    private float _zoom;
     private bool _zoomIn, _startLevel, _centering, _clicked, _playedSound;
     private bool _isActive = true;
     private int _location = -1;
@@ -41,13 +41,13 @@ public class MapController : MonoBehaviour
             // _isActive is still true here when coming from the open map. The else branch runs
             // only when the map is already inactive, as in the first-launch path from Start.
             if (_isActive)
-                LeanTween.value(gameObject, _tweenCallback, _t, 1, 1 * (1 - _t) * (_isActive ? 1 : 4)).setEase(_isActive ? LeanTweenType.easeInOutExpo : LeanTweenType.easeInQuad).setDelay(_isActive ? 0 : 1.5f).setOnComplete(() =>
+                LeanTween.value(gameObject, SetZoom, _zoom, 1, 1 * (1 - _zoom) * (_isActive ? 1 : 4)).setEase(_isActive ? LeanTweenType.easeInOutExpo : LeanTweenType.easeInQuad).setDelay(_isActive ? 0 : 1.5f).setOnComplete(() =>
                 {
                     LeanTween.delayedCall(_isActive ? 0 : 1, () =>
                     {
                         ServiceLocator.Instance.MusicController.PlayTeleport(true);
                     });
-                    LeanTween.value(this.gameObject, _tweenCallback2, 0, 1, 1).setEase(LeanTweenType.easeOutQuad).setOnComplete(() =>
+                    LeanTween.value(this.gameObject, SetTeleport, 0, 1, 1).setEase(LeanTweenType.easeOutQuad).setOnComplete(() =>
                     {
                         // Logged only when the info pin is showing, so a player-chosen change
                         // counts as a success and the first-launch entry does not.
@@ -60,8 +60,8 @@ public class MapController : MonoBehaviour
                 });
             else
             {
-                LeanTween.value(gameObject, _tweenCallback, 0, 1, 3).setDelay(1.5f).setEaseInOutQuart();
-                LeanTween.value(gameObject, _tweenCallback2, 0, 1, 2).setDelay(2.5f).setOnComplete(() =>
+                LeanTween.value(gameObject, SetZoom, 0, 1, 3).setDelay(1.5f).setEaseInOutQuart();
+                LeanTween.value(gameObject, SetTeleport, 0, 1, 2).setDelay(2.5f).setOnComplete(() =>
                 {
                     ServiceLocator.Instance.LocationLoader.LoadLocation(location);
                     ServiceLocator.Instance.MainCamera.backgroundColor = Color.white;
@@ -76,9 +76,9 @@ public class MapController : MonoBehaviour
             MapScene.SetActive(true);
             ServiceLocator.Instance.MainCamera.orthographic = false;
             ServiceLocator.Instance.MainCamera.backgroundColor = Color.black;
-            LeanTween.value(gameObject, _tweenCallback2, 1, 0, 1).setEase(LeanTweenType.easeOutQuad);
+            LeanTween.value(gameObject, SetTeleport, 1, 0, 1).setEase(LeanTweenType.easeOutQuad);
             ServiceLocator.Instance.MusicController.PlayTeleport(false);
-            _t = 1;
+            _zoom = 1;
             _zoomIn = true;
             _centering = true;
             _location = location;
@@ -111,11 +111,11 @@ public class MapController : MonoBehaviour
             {
                 ServiceLocator.Instance.MusicController.PlayZoom(true);
             });
-            LeanTween.value(this.gameObject, _tweenCallback, _t, 1, 1).setDelay(2).setEaseInOutExpo().setOnComplete(() => { Space.SetActive(false); });
+            LeanTween.value(this.gameObject, SetZoom, _zoom, 1, 1).setDelay(2).setEaseInOutExpo().setOnComplete(() => { Space.SetActive(false); });
         }
         else
         {
-            LeanTween.value(this.gameObject, _tweenCallback, _t, 0, 1).setEase(LeanTweenType.easeInOutQuad);
+            LeanTween.value(this.gameObject, SetZoom, _zoom, 0, 1).setEase(LeanTweenType.easeInOutQuad);
             Space.SetActive(true);
         }
     }
@@ -185,16 +185,16 @@ public class MapController : MonoBehaviour
         }
     }
 
-    private void _tweenCallback(float val)
+    private void SetZoom(float val)
     {
-        _t = val;
-        WorldCurveShader.SetFloat("_t", _t);
+        _zoom = val;
+        WorldCurveShader.SetFloat("_t", _zoom);
     }
 
-    private void _tweenCallback2(float val)
+    private void SetTeleport(float val)
     {
-        _t2 = val;
-        WorldCurveShader.SetFloat("_t2", _t2);
+        _teleport = val;
+        WorldCurveShader.SetFloat("_t2", _teleport);
     }
 
     public void GoToLocation()
@@ -229,7 +229,7 @@ public class MapController : MonoBehaviour
                     ServiceLocator.Instance.MusicController.PlayRollMap();
                 }
             }
-            _vector += (Vector2)Input.mousePosition - _previousPosition;
+            _scrollVelocity += (Vector2)Input.mousePosition - _previousPosition;
             _previousPosition = (Vector2)Input.mousePosition;
 
             _clicked = true;
@@ -247,7 +247,7 @@ public class MapController : MonoBehaviour
                     if (location != -1 && !InfoPin.IsClicked())
                     {
 
-                        _vector = Vector2.zero;
+                        _scrollVelocity = Vector2.zero;
                         _centering = true;
                         _location = location;
                         LeanTween.cancel(MapScene);
@@ -265,7 +265,7 @@ public class MapController : MonoBehaviour
         {
             // A drag longer than 30 pixels during centering cancels it and hands control back to
             // the inertia scroll.
-            if (_vector.magnitude > 30)
+            if (_scrollVelocity.magnitude > 30)
             {
                 _centering = false;
                 InfoPin.Hide();
@@ -273,25 +273,25 @@ public class MapController : MonoBehaviour
         }
         else
         {
-            float rollSpeed = _vector.magnitude / 800.0f;
+            float rollSpeed = _scrollVelocity.magnitude / 800.0f;
             if (rollSpeed > 1)
                 rollSpeed = 1;
-            // Maps drag speed onto a 1 to 4 roll-sound rate; e.g. |_vector| = 400 gives 1 + 0.5 *
-            // 3 = 2.5.
+            // Maps drag speed onto a 1 to 4 roll-sound rate; e.g. |_scrollVelocity| = 400 gives
+            // 1 + 0.5 * 3 = 2.5.
             rollSpeed = 1 + rollSpeed * 3;
             ServiceLocator.Instance.MusicController.SetRollSpeed(rollSpeed);
             if (rollSpeed <= 0.01f)
                 ServiceLocator.Instance.MusicController.StopMapRoll();
 
-            // Damping is 0.97 per frame when zoomed out (_t = 0) and 0.94 when zoomed in (_t = 1).
-            // The x term adds a slow constant drift only while zoomed out.
-            _vector = _vector * (0.97f - 0.03f * _t);
-            _vector.x += -(1 - _t) * 2;
+            // Damping is 0.97 per frame when zoomed out (_zoom = 0) and 0.94 when zoomed in
+            // (_zoom = 1). The x term adds a slow constant drift only while zoomed out.
+            _scrollVelocity = _scrollVelocity * (0.97f - 0.03f * _zoom);
+            _scrollVelocity.x += -(1 - _zoom) * 2;
 
 
             // Pixel drag becomes texture offset; zoomed in, the divisor doubles to 30000, so the
             // same drag scrolls half as far.
-            _displacement -= (_vector / (15000f + 15000f * _t));
+            _displacement -= (_scrollVelocity / (15000f + 15000f * _zoom));
             WorldCurveShader.SetTextureOffset("_MainTex", _displacement);
         }
     }
@@ -317,7 +317,7 @@ public class MapController : MonoBehaviour
         {
             for (int i = -1; i < 2; i++)
             {
-                Vector2 calcPos = CenterPositionOffsets[location] + new Vector2(Round(_displacement.x) + j, Round(_displacement.y) + i);
+                Vector2 calcPos = CenterPositionOffsets[location] + new Vector2(Floor(_displacement.x) + j, Floor(_displacement.y) + i);
                 if ((calcPos - _displacement).sqrMagnitude < newPos.sqrMagnitude)
                     newPos = calcPos - _displacement;
             }
@@ -340,7 +340,7 @@ public class MapController : MonoBehaviour
         }
     }
 
-    private float Round(float value)
+    private float Floor(float value)
     {
         // Min of ceil and floor is always the floor.
         return Mathf.Min(Mathf.Ceil(value), Mathf.Floor(value));
