@@ -31,7 +31,7 @@ public class CardController : MonoBehaviour, IMinigame
 
 	private Action<int> _rewardCallback;
 
-	private int currentCard;
+	private int _cardIndex;
 
 	public void Show(Action<int> callback)
 	{
@@ -43,17 +43,17 @@ public class CardController : MonoBehaviour, IMinigame
 		}
 		_rewardCallback = callback;
 		gameObject.SetActive(true);
-		Transform transform = Games[Random.Range(0, Games.Length)];
+		Transform game = Games[Random.Range(0, Games.Length)];
 		// The first round on a device always uses the first layout, whatever the random pick was.
 		if (!PlayerPrefs.HasKey("Played cards before"))
 		{
 			PlayerPrefs.SetInt("Played cards before", 1);
-			transform = Games[0];
+			game = Games[0];
 		}
-		transform.gameObject.SetActive(true);
-		this._cards = transform.GetComponentsInChildren<Card>();
+		game.gameObject.SetActive(true);
+		this._cards = game.GetComponentsInChildren<Card>();
 		this._currentCard = null;
-		currentCard = 0;
+		_cardIndex = 0;
 		for (int i = 0; i < this._cards.Length; i++)
 		{
 			this._cards[i].setController(this);
@@ -74,21 +74,21 @@ public class CardController : MonoBehaviour, IMinigame
 		// Cards are shuffled by index and then typed in pairs. For six cards the shuffled
 		// positions 0..5 get the types 0,0,1,1,2,2. This needs an even card count and at least
 		// Length/2 faces in CardFaces.
-		int[] array = new int[_cards.Length];
+		int[] order = new int[_cards.Length];
 		for (int i = 0; i < _cards.Length; i++)
 		{
-			array[i] = i;
+			order[i] = i;
 		}
-		ArrayShuffle.Shuffle(array);
-		int num = 0;
+		ArrayShuffle.Shuffle(order);
+		int pairType = 0;
 		for (int j = 0; j < _cards.Length; j++)
 		{
-			_cards[array[j]].transform.position = new Vector3(0f, -7f);
-			_cards[array[j]].Type = num;
-			_cards[array[j]].FrontImage = CardFaces[num];
+			_cards[order[j]].transform.position = new Vector3(0f, -7f);
+			_cards[order[j]].Type = pairType;
+			_cards[order[j]].FrontImage = CardFaces[pairType];
 			if (j % 2 == 1)
 			{
-				num++;
+				pairType++;
 			}
 		}
 	}
@@ -121,7 +121,7 @@ public class CardController : MonoBehaviour, IMinigame
 			_currentCard.FlipBack();
 			card.FlipBack();
 			_currentCard = null;
-			currentCard = 0;
+			_cardIndex = 0;
 		}
 	}
 
@@ -144,35 +144,35 @@ public class CardController : MonoBehaviour, IMinigame
 	{
 		// Deals one card at a time. The index moves on only when Begin reports that the current
 		// card has arrived.
-		if (givingCards && _cards[currentCard].Begin(new Vector3(0f, -7f)))
+		if (givingCards && _cards[_cardIndex].Begin(new Vector3(0f, -7f)))
 		{
-			if (currentCard < _cards.Length - 1)
+			if (_cardIndex < _cards.Length - 1)
 			{
-				currentCard++;
+				_cardIndex++;
 			}
 			else
 			{
 				givingCards = false;
-				currentCard = 0;
+				_cardIndex = 0;
 			}
 		}
 		if (!collectingCards)
 		{
 			return;
 		}
-		if (_cards[currentCard] == _currentCard)
+		if (_cards[_cardIndex] == _currentCard)
 		{
-			if (currentCard < _cards.Length)
+			if (_cardIndex < _cards.Length)
 			{
-				currentCard++;
+				_cardIndex++;
 			}
 		}
-		else if (_cards[currentCard].End(new Vector3(0f, -7f)) && currentCard < _cards.Length)
+		else if (_cards[_cardIndex].End(new Vector3(0f, -7f)) && _cardIndex < _cards.Length)
 		{
-			currentCard++;
+			_cardIndex++;
 		}
 		// The round resets once the last card has been collected.
-		if (currentCard == _cards.Length)
+		if (_cardIndex == _cards.Length)
 		{
 			_reset();
 		}
@@ -186,7 +186,7 @@ public class CardController : MonoBehaviour, IMinigame
 			givingCards = false;
 			collectingCards = false;
 			_opened = 0;
-			currentCard = 0;
+			_cardIndex = 0;
 			for (int i = 0; i < _cards.Length; i++)
 			{
 				_cards[i].ResetCard();
@@ -203,7 +203,7 @@ public class CardController : MonoBehaviour, IMinigame
 			givingCards = false;
 			collectingCards = false;
 			_opened = 0;
-			currentCard = 0;
+			_cardIndex = 0;
 			for (int i = 0; i < _cards.Length; i++)
 			{
 				_cards[i].ResetCard();

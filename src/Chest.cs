@@ -9,7 +9,7 @@ public class Chest
 	public int[] NumberOfOldCats = new int[0];
 	public int[] NumberOfMoney = new int[1];
 	
-	private int _lastOpened = 0;
+	private int _unlockedCount = 0;
 	private int _locationId;
 
 	private Cat _cat1;
@@ -44,15 +44,15 @@ public class Chest
 		{
 			if (profile.IsCatUnlocked(_locationId, i))
 			{
-				_lastOpened++;
+				_unlockedCount++;
 			}
 		}
 		var maxCat = cats[0];
 		// Once every cat is unlocked, maxCat falls back to the first cat; the new-cat entry is
 		// cleared further down in that case.
-		if (_lastOpened < cats.Length)
+		if (_unlockedCount < cats.Length)
 		{
-			maxCat = cats[_lastOpened];
+			maxCat = cats[_unlockedCount];
 		}
 		// Picks one of the two given cats with even odds as the repeat reward.
 		var cat = Random.Range(0, 100) >= 50 ? _cat1 : _cat2;
@@ -78,7 +78,7 @@ public class Chest
 		{
 			newCat = true;
 		}
-		if (ServiceLocator.Instance.TutorialController.SearchTimes() == 7 && _lastOpened == 3)
+		if (ServiceLocator.Instance.TutorialController.SearchTimes() == 7 && _unlockedCount == 3)
 		{
 			newCat = true;
 		}
@@ -102,7 +102,7 @@ public class Chest
 		// Runs after the roll so tutorial steps can replace the whole chest.
 		CheckTutorial();
 		
-		if (_lastOpened >= cats.Length)
+		if (_unlockedCount >= cats.Length)
 		{
 			NumberOfNewCats = new int[0];
 		}
@@ -117,7 +117,7 @@ public class Chest
 			ServiceLocator.Instance.Profile.SetLocationPercent(_locationId, profile.GetLocationPercent(_locationId) + 4);
 		}
 		var param = new Dictionary<string, object>();
-		param.Add("CatNum", _lastOpened + NumberOfNewCats.Length);
+		param.Add("CatNum", _unlockedCount + NumberOfNewCats.Length);
 		if (NumberOfMoney.Length == 1)
 		{
 			param.Add("PlayerMoney", ServiceLocator.Instance.Profile.CurrentMoney() + NumberOfMoney[0]);
@@ -135,42 +135,42 @@ public class Chest
 		{
 			if (profile.IsCatUnlocked(_locationId, i))
 			{
-				_lastOpened++;
+				_unlockedCount++;
 			}
 		}
 		if (rarity == 0)
 		{
 			// Min caps the count at the cats still locked; it is 0 once all are unlocked, giving
 			// only coins.
-			var count = Mathf.Min(1, cats.Length - _lastOpened);
+			var count = Mathf.Min(1, cats.Length - _unlockedCount);
 			NumberOfNewCats = new int[count];
 			NewCats = new Cat[count];
 			for (int i = 0; i < count; i++)
 			{
-				NewCats[i] = cats[_lastOpened + i];
+				NewCats[i] = cats[_unlockedCount + i];
 			}
-			NumberOfMoney[0] = 500;
+			NumberOfMoney[0] = StaticValues.GetPremiumReward(rarity);
 		}
 		if (rarity == 1)
 		{
-			NumberOfMoney[0] = 1500;
-			var count = Mathf.Min(2, cats.Length - _lastOpened);
+			NumberOfMoney[0] = StaticValues.GetPremiumReward(rarity);
+			var count = Mathf.Min(2, cats.Length - _unlockedCount);
 			NumberOfNewCats = new int[count];
 			NewCats = new Cat[count];
 			for (int i = 0; i < count; i++)
 			{
-				NewCats[i] = cats[_lastOpened + i];
+				NewCats[i] = cats[_unlockedCount + i];
 			}
 		}
 		if (rarity == 2)
 		{
-			NumberOfMoney[0] = 4500;
-			var count = Mathf.Min(4, cats.Length - _lastOpened);
+			NumberOfMoney[0] = StaticValues.GetPremiumReward(rarity);
+			var count = Mathf.Min(4, cats.Length - _unlockedCount);
 			NumberOfNewCats = new int[count];
 			NewCats = new Cat[count];
 			for (int i = 0; i < count; i++)
 			{
-				NewCats[i] = cats[_lastOpened + i];
+				NewCats[i] = cats[_unlockedCount + i];
 			}
 		}
 		// Rarities 3 and 4 give one special cat only if it is not yet owned, otherwise coins

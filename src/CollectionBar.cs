@@ -104,7 +104,7 @@ public class CollectionBar : MonoBehaviour
         
         // Counts down as each coin is reset; when it hits zero, the bar hides and collection is
         // allowed again.
-        var safereward = coinsAmount;
+        var coinsLeft = coinsAmount;
 
         for (var i = 0; i < coinsAmount; i++)
         {
@@ -135,9 +135,9 @@ public class CollectionBar : MonoBehaviour
                 // Coin i is put on the button at i*0.1 s, the same base delay its movement tweens
                 // use, so it leaves from the button.
                 coin.transform.position = ButtonCollect.transform.position;
-                safereward--;
+                coinsLeft--;
 
-                if (safereward == 0)
+                if (coinsLeft == 0)
                 {
                     HideProgressbar();
                     _inProgress = false;

@@ -63,11 +63,9 @@ public class InappScreen : MonoBehaviour
 		// Counter is read before the increment, so the first ever show logs num 0.
 		int showCount = PlayerPrefs.GetInt("Shop_Show", 0);
 		PlayerPrefs.SetInt("Shop_Show", showCount + 1);
-		Amplitude instance = Amplitude.Instance;
-		string eventType = "Shop";
 		Dictionary<string, object> dictionary = new Dictionary<string, object>();
 		dictionary.Add("num", showCount);
-		instance.logEvent(eventType, dictionary);
+		Amplitude.Instance.logEvent("Shop", dictionary);
 		base.gameObject.SetActive(true);
 		BlurEffect.Blur();
 		AnimateShow();

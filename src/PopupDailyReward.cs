@@ -44,8 +44,6 @@ public class PopupDailyReward : MonoBehaviour
 
 	private bool done;
 
-	private static Predicate<TimerObject> dailyTimerPredicate;
-
 	public bool IsEnabled
 	{
 		get;
@@ -72,15 +70,15 @@ public class PopupDailyReward : MonoBehaviour
 		}
 		if (dailyTimer.IsWaiting)
 		{
-			ClaimButton.SetActive(value: true);
-			TimerText.gameObject.SetActive(value: false);
+			ClaimButton.SetActive(true);
+			TimerText.gameObject.SetActive(false);
 			// done is only cleared when a claim is available, so Take does nothing otherwise.
 			done = false;
 		}
 		else
 		{
-			ClaimButton.SetActive(value: false);
-			TimerText.gameObject.SetActive(value: true);
+			ClaimButton.SetActive(false);
+			TimerText.gameObject.SetActive(true);
 		}
 		IsEnabled = true;
 		PopupBody.transform.localScale = Vector3.zero;
@@ -89,8 +87,8 @@ public class PopupDailyReward : MonoBehaviour
 		// Blocker and popup appear 0.1 s later, after the scale tween has started from zero.
 		LeanTween.delayedCall(0.1f, () =>
 		{
-			ServiceLocator.Instance.LocationLoader.GetLocationController().BlockGameobject.SetActive(value: true);
-			base.gameObject.SetActive(value: true);
+			ServiceLocator.Instance.LocationLoader.GetLocationController().BlockGameobject.SetActive(true);
+			base.gameObject.SetActive(true);
 		});
 	}
 
@@ -101,12 +99,12 @@ public class PopupDailyReward : MonoBehaviour
 			if (i < dailyTimer.RewardLevel)
 			{
 				CoinsProgress[i].sprite = CoinProgressSprites[i];
-				CoinsProgressCheck[i].SetActive(value: true);
+				CoinsProgressCheck[i].SetActive(true);
 			}
 			else
 			{
 				CoinsProgress[i].sprite = CoinProgressSpritesLock[i];
-				CoinsProgressCheck[i].SetActive(value: false);
+				CoinsProgressCheck[i].SetActive(false);
 			}
 		}
 		// Level 4 is the chest day; levels 0..3 highlight the current coin step, which needs four
@@ -141,13 +139,13 @@ public class PopupDailyReward : MonoBehaviour
 		// The chest day swaps the coins title for the chest sprite; coin days show the coins title.
 		if (dailyTimer.RewardLevel == 4)
 		{
-			CoinsRewardTitle.SetActive(value: false);
+			CoinsRewardTitle.SetActive(false);
 			RewardTitleImage.sprite = ChestPrizeSprite;
 			RewardTitleImage.transform.localScale = Vector3.one * 0.5f;
 		}
 		else
 		{
-			CoinsRewardTitle.SetActive(value: true);
+			CoinsRewardTitle.SetActive(true);
 			CurrentReward.text = coinReward.ToString();
 		}
 	}
@@ -156,11 +154,9 @@ public class PopupDailyReward : MonoBehaviour
 	{
 		if (!done)
 		{
-			Amplitude instance = Amplitude.Instance;
-			string eventType = "Daily_Reward";
 			Dictionary<string, object> dictionary = new Dictionary<string, object>();
 			dictionary.Add("streakCount", dailyTimer.RewardLevel);
-			instance.logEvent(eventType, dictionary);
+			Amplitude.Instance.logEvent("Daily_Reward", dictionary);
 			if (dailyTimer.RewardLevel < 4)
 			{
 				ServiceLocator.Instance.LocationLoader.GetLocationController().CreateCoinsReward(coinReward);
@@ -185,10 +181,10 @@ public class PopupDailyReward : MonoBehaviour
 	public void Hide()
 	{
 		IsEnabled = false;
-		ServiceLocator.Instance.LocationLoader.GetLocationController().BlockGameobject.SetActive(value: false);
+		ServiceLocator.Instance.LocationLoader.GetLocationController().BlockGameobject.SetActive(false);
 		LeanTween.scale(PopupBody, Vector3.zero, 0.5f).setEaseInOutQuad().setOnComplete(() =>
 		{
-			base.gameObject.SetActive(value: false);
+			base.gameObject.SetActive(false);
 		});
 	}
 

@@ -38,11 +38,11 @@ public class RewardController : MonoBehaviour
 	
 	public void FinishReward(RewardItem item)
 	{
-		var key = item.Index;
+		var slot = item.Index;
 		
-		SPlayerPrefs.DeleteKey($"reward item {key} type");
-		SPlayerPrefs.DeleteKey($"reward item {key} amount");
-		SPlayerPrefs.DeleteKey($"reward item {key} location");
+		SPlayerPrefs.DeleteKey($"reward item {slot} type");
+		SPlayerPrefs.DeleteKey($"reward item {slot} amount");
+		SPlayerPrefs.DeleteKey($"reward item {slot} location");
 
 		_activeRewards.Remove(item);
 
@@ -90,9 +90,9 @@ public class RewardController : MonoBehaviour
 					break;
 				case RewardItem.RewardType.NewCat:
 					var locationID = ServiceLocator.Instance.LocationLoader.GetLocationId();
-					var catsArretCount = ServiceLocator.Instance.ResourceLoader.GetLocation(locationID).CatsList.Length;
+					var catCount = ServiceLocator.Instance.ResourceLoader.GetLocation(locationID).CatsList.Length;
 					var unlockedCount = 0;
-					for (int k = 0; k < catsArretCount; k++)
+					for (int k = 0; k < catCount; k++)
 					{
 						if (ServiceLocator.Instance.Profile.IsCatUnlocked(locationID, k))
 						{
@@ -101,7 +101,7 @@ public class RewardController : MonoBehaviour
 					}
 					// Every cat here is already unlocked, so the reward is dropped, but its keys
 					// are still deleted below.
-					if (unlockedCount == catsArretCount)
+					if (unlockedCount == catCount)
 					{
 						break;
 					}
@@ -111,8 +111,8 @@ public class RewardController : MonoBehaviour
 					ServiceLocator.Instance.Profile.AddCats(locationID, unlockedCount, 1);
 					// True when the cat just unlocked was the last one, e.g. 9 unlocked of 10
 					// before this reward.
-					var persentOfCatsUnlocked = unlockedCount == ServiceLocator.Instance.ResourceLoader.GetLocation(locationID).CatsList.Length - 1;
-					if (persentOfCatsUnlocked && locationID < 3)
+					var unlockedLastCat = unlockedCount == ServiceLocator.Instance.ResourceLoader.GetLocation(locationID).CatsList.Length - 1;
+					if (unlockedLastCat && locationID < 3)
 					{
 						ServiceLocator.Instance.Profile.UnlockLocation(locationID + 1);
 						ServiceLocator.Instance.LocationLoader.GetMapController().Builder.Build();
