@@ -10,7 +10,7 @@ public class NotEnoughPanel : MonoBehaviour
 	/// </summary>
 	public void Show(bool coins, int amount)
 	{
-		base.gameObject.SetActive(value: true);
+		base.gameObject.SetActive(true);
 	}
 
 	public void ShowAd()
@@ -23,7 +23,7 @@ public class NotEnoughPanel : MonoBehaviour
 	{
 		if (result)
 		{
-			base.gameObject.SetActive(value: false);
+			base.gameObject.SetActive(false);
 			// Range with ints excludes the upper bound, so the grant is 20 to 44 coins, and only
 			// on a successful ad result.
 			ServiceLocator.Instance.Profile.AddMoney(Random.Range(20, 45));

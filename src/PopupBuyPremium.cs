@@ -12,7 +12,7 @@ public class PopupBuyPremium : MonoBehaviour
 		_buyAction = buyAction;
 		PopupBody.transform.localScale = Vector3.zero;
 		LeanTween.scale(PopupBody, Vector3.one, 0.6f).setEaseInOutCubic();
-		base.gameObject.SetActive(value: true);
+		base.gameObject.SetActive(true);
 	}
 
 	public void Hide()
@@ -21,7 +21,7 @@ public class PopupBuyPremium : MonoBehaviour
 		LeanTween.cancel(PopupBody);
 		LeanTween.scale(PopupBody, Vector3.zero, 0.6f).setEaseInOutCubic().setOnComplete(() =>
 		{
-			base.gameObject.SetActive(value: false);
+			base.gameObject.SetActive(false);
 		});
 	}
 

@@ -39,10 +39,10 @@ public class PopupChooseChest : MonoBehaviour
 		ChestImage.sprite = _chestImages[_currentRarity];
 		ChestName.TextEnglish = Chest.NamesEn[_currentRarity];
 		ChestName.TextRussian = Chest.NamesRu[_currentRarity];
-		Explosion.gameObject.SetActive(value: false);
+		Explosion.gameObject.SetActive(false);
 		Explosion.ResetAnimation();
 		Explosion.StopAnimation();
-		base.gameObject.SetActive(value: true);
+		base.gameObject.SetActive(true);
 		base.transform.localScale = Constants.VectorZero;
 		LeanTween.cancel(base.gameObject);
 		LeanTween.scale(base.gameObject, Constants.VectorOne, 0.8f).setEaseInOutExpo();
@@ -67,13 +67,13 @@ public class PopupChooseChest : MonoBehaviour
 				UIGSMaterial.SetColor("_Color", _whiteGS);
 			}
 			NextChestPrice.text = chestInfo.Price.ToString();
-			NextChestPrice.gameObject.SetActive(value: true);
-			NextChestButton.gameObject.SetActive(value: true);
+			NextChestPrice.gameObject.SetActive(true);
+			NextChestButton.gameObject.SetActive(true);
 		}
 		else
 		{
-			NextChestPrice.gameObject.SetActive(value: false);
-			NextChestButton.gameObject.SetActive(value: false);
+			NextChestPrice.gameObject.SetActive(false);
+			NextChestButton.gameObject.SetActive(false);
 		}
 		StaticValues.ChestInfo currentChestInfo = StaticValues.GetChestInfo(_currentRarity);
 		ChestCatReward.text = $"{currentChestInfo.MinOldCats}-{currentChestInfo.MaxOldCats}";
@@ -100,7 +100,7 @@ public class PopupChooseChest : MonoBehaviour
 			return;
 		}
 		ServiceLocator.Instance.Profile.Spend(price);
-		Explosion.gameObject.SetActive(value: true);
+		Explosion.gameObject.SetActive(true);
 		Explosion.ResetAnimation();
 		Explosion.StartAnimation();
 		_currentRarity++;
@@ -119,8 +119,8 @@ public class PopupChooseChest : MonoBehaviour
 		ChestProbabilityReward.text = $"{chestInfo.NewCatProbability}%";
 		if (_currentRarity == 2)
 		{
-			NextChestPrice.gameObject.SetActive(value: false);
-			NextChestButton.gameObject.SetActive(value: false);
+			NextChestPrice.gameObject.SetActive(false);
+			NextChestButton.gameObject.SetActive(false);
 			return;
 		}
 		StaticValues.ChestInfo nextChestInfo = StaticValues.GetChestInfo(_currentRarity + 1);
@@ -143,7 +143,7 @@ public class PopupChooseChest : MonoBehaviour
 		// Reset before starting the search so the next popup starts from rarity 0.
 		PlayerPrefs.SetInt("Last Chest Level", 0);
 		ServiceLocator.Instance.LocationLoader.GetLocationController().StartSearching(_currentRarity);
-		base.gameObject.SetActive(value: false);
+		base.gameObject.SetActive(false);
 	}
 
 	public void Hide()
@@ -153,7 +153,7 @@ public class PopupChooseChest : MonoBehaviour
 		{
 			ServiceLocator.Instance.LocationLoader.GetLocationController().FreeChairs();
 			ServiceLocator.Instance.MusicController.PlayClick();
-			base.gameObject.SetActive(value: false);
+			base.gameObject.SetActive(false);
 		}
 	}
 }

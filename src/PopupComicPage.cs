@@ -23,7 +23,7 @@ public class PopupComicPage : MonoBehaviour
 			// Cached here because Animate reads it; calling Animate before Show would hit a null
 			// reference.
 			_rectTransform = GetComponent<RectTransform>();
-			base.gameObject.SetActive(value: true);
+			base.gameObject.SetActive(true);
 			// Button and label are faded to invisible until the scroll finishes.
 			LeanTween.value(ContinueButton.gameObject, delegate(float v)
 			{
@@ -42,14 +42,14 @@ public class PopupComicPage : MonoBehaviour
 		// Closing is blocked until the page scroll completes and sets _ready.
 		if (_ready && base.gameObject.activeSelf)
 		{
-			base.gameObject.SetActive(value: false);
+			base.gameObject.SetActive(false);
 			ServiceLocator.Instance.LocationLoader.GetLocationController().LocationTutorial.HideTutorialComic();
 		}
 	}
 
 	public void ShowButton(bool show)
 	{
-		ContinueButton.gameObject.SetActive(value: true);
+		ContinueButton.gameObject.SetActive(true);
 		// Both tweens live on the button object; cancelling it stops any earlier fade of either.
 		LeanTween.cancel(ButtonText.gameObject);
 		LeanTween.cancel(ContinueButton.gameObject);

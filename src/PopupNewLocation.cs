@@ -9,16 +9,16 @@ public class PopupNewLocation : MonoBehaviour
 		Location locationData = ServiceLocator.Instance.ResourceLoader.GetLocation(location, 0);
 		NextLocationName.TextEnglish = locationData.NameEng;
 		NextLocationName.TextRussian = locationData.NameRu;
-		base.gameObject.SetActive(value: true);
+		base.gameObject.SetActive(true);
 		// Also blocks input behind it until Hide clears the blocker.
 		base.transform.localScale = Constants.VectorZero;
 		LeanTween.scale(base.gameObject, Constants.VectorOne, 0.8f).setEaseInOutExpo();
-		ServiceLocator.Instance.LocationLoader.GetLocationController().BlockGameobject.SetActive(value: true);
+		ServiceLocator.Instance.LocationLoader.GetLocationController().BlockGameobject.SetActive(true);
 	}
 
 	public void Hide()
 	{
-		ServiceLocator.Instance.LocationLoader.GetLocationController().BlockGameobject.SetActive(value: false);
-		base.gameObject.SetActive(value: false);
+		ServiceLocator.Instance.LocationLoader.GetLocationController().BlockGameobject.SetActive(false);
+		base.gameObject.SetActive(false);
 	}
 }

@@ -43,7 +43,7 @@ public class PopupPremiumChest : MonoBehaviour
 			RewardCatsText.TextEnglish = EnglishChestStrings[index];
 			RewardCatsText.TextRussian = RussianChestStrings[index];
 			ChestImage.sprite = ChestSprites[index];
-			base.gameObject.SetActive(value: true);
+			base.gameObject.SetActive(true);
 			PopupBody.transform.localScale = Constants.VectorZero;
 			LeanTween.scale(PopupBody.gameObject, Constants.VectorOne, 0.8f).setEaseInOutCubic();
 		}
@@ -56,7 +56,7 @@ public class PopupPremiumChest : MonoBehaviour
 			isShown = false;
 			LeanTween.scale(PopupBody.gameObject, Constants.VectorZero, 0.2f).setEaseInOutCubic().setOnComplete(() =>
 			{
-				base.gameObject.SetActive(value: false);
+				base.gameObject.SetActive(false);
 			});
 			ServiceLocator.Instance.MusicController.PlayClick();
 		}
@@ -66,7 +66,7 @@ public class PopupPremiumChest : MonoBehaviour
 	{
 		Hide();
 		// Deactivated at once so the purchase screen is not covered while the shrink tween runs.
-		base.gameObject.SetActive(value: false);
+		base.gameObject.SetActive(false);
 		InappScreen.BuyInApp(index);
 	}
 }
