@@ -10,7 +10,7 @@ public class CatMinigameBubble : MonoBehaviour
     public SkeletonAnimation BubblesAnimation;
     public SpriteRenderer Renderer;
 
-    private int _currentIndex;
+    private int _minigameIndex;
     private int _catIndex;
     
     private int _locId = -1;
@@ -100,24 +100,24 @@ public class CatMinigameBubble : MonoBehaviour
 
         // Number of minigames offered by CatID: up to 2 gives 1, 3 gives 2, 4..6 gives 3, above 6
         // gives 4. For example, CatID 5 picks an index from 0..2.
-        var counter = 1;
+        var minigameCount = 1;
 
         if (catInfo.CatID > 2)
         {
-            counter = 2;
+            minigameCount = 2;
         }
 
         if (catInfo.CatID > 3)
         {
-            counter = 3;
+            minigameCount = 3;
         }
 
         if (catInfo.CatID > 6)
         {
-            counter = 4;
+            minigameCount = 4;
         }
 
-        SetIndex(UnityEngine.Random.Range(0, counter));
+        SetIndex(UnityEngine.Random.Range(0, minigameCount));
     }
 
     public void Hide()
@@ -134,7 +134,7 @@ public class CatMinigameBubble : MonoBehaviour
 
     public void SetIndex(int index)
     {
-        _currentIndex = index;
+        _minigameIndex = index;
 
         var locationId = ServiceLocator.Instance.LocationLoader.GetLocationId();
      
@@ -145,7 +145,7 @@ public class CatMinigameBubble : MonoBehaviour
 
     private void OnMouseDown()
     {
-        ServiceLocator.Instance.LocationLoader.GetLocationController().RunMinigame(_currentIndex, _catIndex);
+        ServiceLocator.Instance.LocationLoader.GetLocationController().RunMinigame(_minigameIndex, _catIndex);
         Hide();
     }
 }

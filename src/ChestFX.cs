@@ -14,7 +14,7 @@ public class ChestFX : MonoBehaviour
 
     public FallingAnimation FallingSecondsObject;
 
-    private ParticleSystem.EmissionModule chipEmitter;
+    private ParticleSystem.EmissionModule chipEmission;
     private ParticleSystem.MainModule mainModule;
 
     private bool touched;
@@ -27,7 +27,7 @@ public class ChestFX : MonoBehaviour
 
     private void Start()
     {
-        chipEmitter = ChipEmitter.emission;
+        chipEmission = ChipEmitter.emission;
         mainModule = ChipEmitter.main;
     }
 
@@ -62,7 +62,7 @@ public class ChestFX : MonoBehaviour
 
         touched = true;
 
-        chipEmitter.enabled = false;
+        chipEmission.enabled = false;
 
         initialPosition = Input.mousePosition;
     }
@@ -141,7 +141,7 @@ public class ChestFX : MonoBehaviour
             return;
         }
 
-        chipEmitter.enabled = true;
+        chipEmission.enabled = true;
         
         Instantiate(FallingSecondsObject, Vector3.zero, Quaternion.identity).Create(new Vector3(0,-1.5f,0));
 
@@ -160,19 +160,19 @@ public class ChestFX : MonoBehaviour
         {
             ServiceLocator.Instance.LocationLoader.GetLocationController().LocationTutorial.FinishSwipeTutorial();
             
-            var temp = spawnedTrails.gameObject;
+            var fadingTrail = spawnedTrails.gameObject;
             // Cleared before the fade so a new swipe can spawn a fresh trail while the old one
             // fades and is destroyed.
             spawnedTrails = null;
-            LeanTween.alpha(temp, 0, 1).setEaseInOutQuad().setOnComplete(() =>
+            LeanTween.alpha(fadingTrail, 0, 1).setEaseInOutQuad().setOnComplete(() =>
             {
-                if (temp != null)
+                if (fadingTrail != null)
                 {
-                    Destroy(temp);
+                    Destroy(fadingTrail);
                 }
             });
             
-            LeanTween.delayedCall(0.6f, () => { chipEmitter.enabled = false; });
+            LeanTween.delayedCall(0.6f, () => { chipEmission.enabled = false; });
         }
     }
 }

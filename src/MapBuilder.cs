@@ -53,7 +53,7 @@ public class MapBuilder : MonoBehaviour
         _locationsMap = new byte[height * width];
         for (int i = 0; i < Pieces.Length; i++)
         {
-            var texture = Pieces[i].GetPixels();
+            var pixels = Pieces[i].GetPixels();
             for (int x = 0; x < Pieces[i].width; x++)
             {
                 for (int y = 0; y < Pieces[i].height; y++)
@@ -76,7 +76,7 @@ public class MapBuilder : MonoBehaviour
                     {
                         yPos -= height;
                     }
-                    if (texture[x + y*Pieces[i].width].a == 1f)
+                    if (pixels[x + y*Pieces[i].width].a == 1f)
                         _locationsMap[xPos + yPos * width] = (byte)(i+1);
                 }
             }

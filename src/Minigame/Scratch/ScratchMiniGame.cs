@@ -20,9 +20,9 @@ namespace Minigame.Scratch
 
         private int _activatedCellsCount = 0;
         private Action<int> _resultCallback;
-        private int _reward;
+        private int _winnersScratched;
 
-        private double _endTime;
+        private double _lastClaimTime;
         private bool _ready;
         private bool _end;
 
@@ -32,7 +32,7 @@ namespace Minigame.Scratch
             LotteryTicket.sprite = TicketLocale[LocalManager.Ru ? 1 : 0];
             _resultCallback = resultCallback;
             _activatedCellsCount = 0;
-            _reward = 0;
+            _winnersScratched = 0;
             _end = false;
             transform.position = new Vector3(12f, 0, 0f);
 
@@ -74,9 +74,9 @@ namespace Minigame.Scratch
                 return false;
             }
 
-            _reward += cellValue;
+            _winnersScratched += cellValue;
             // The 3-second end countdown in Update starts from the last claimed cell.
-            _endTime = Time.time;
+            _lastClaimTime = Time.time;
             _activatedCellsCount++;
             ServiceLocator.Instance.MusicController.Minigame.PlayScratch();
             return true;
@@ -90,7 +90,7 @@ namespace Minigame.Scratch
             if(_activatedCellsCount < 3)
                 return;
 
-            if ((Time.time - _endTime) >= 3f)
+            if ((Time.time - _lastClaimTime) >= 3f)
             {
                 _end = true;
                 Hide();
@@ -109,13 +109,13 @@ namespace Minigame.Scratch
                 // Winners scratched map to a payout: 0 gives 25, 1 gives 50, 2 gives 500 and 3
                 // gives 3000.
                 int result = 25;
-                if (_reward == 1)
+                if (_winnersScratched == 1)
                     result = 50;
                 
-                if (_reward == 2)
+                if (_winnersScratched == 2)
                     result = 500;
 
-                if (_reward == 3)
+                if (_winnersScratched == 3)
                     result = 3000;
 
                 _resultCallback(result);
