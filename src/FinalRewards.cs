@@ -11,7 +11,7 @@ public class FinalRewards : MonoBehaviour
 	public GameObject CoinsItem;
 	public Transform Chest;
 	public Text TapTipText;
-	private Vector2 _chest0;
+	private Vector2 _chestStartPosition;
 	
 	public Sprite[] ChestsClosed;
 	public Sprite[] ChestsOpened;
@@ -169,7 +169,7 @@ public class FinalRewards : MonoBehaviour
 				LeanTween.delayedCall(1.6f, () =>
 				{
 					Chest.gameObject.SetActive(false);
-					Chest.transform.localPosition = _chest0;
+					Chest.transform.localPosition = _chestStartPosition;
 					Chest.transform.localScale = Vector3.one * 0.45f;
 					Chest.transform.localRotation = Quaternion.identity;
 					ChestGraphic.loop = true;
@@ -216,9 +216,9 @@ public class FinalRewards : MonoBehaviour
 		ChestGraphic.AnimationState.AddAnimation(0, "сундук открыт", true, 0);
 		// The chest's starting position is recorded once, on the first opening, and restored after
 		// each exit.
-		if (_chest0 == Vector2.zero)
+		if (_chestStartPosition == Vector2.zero)
 		{
-			_chest0 = Chest.localPosition;
+			_chestStartPosition = Chest.localPosition;
 		}
 		
 		LeanTween.value(TapTipText.gameObject, (v) =>
@@ -308,7 +308,7 @@ public class FinalRewards : MonoBehaviour
 		// Items are ordered new cats, then repeat cats, then coins, indexed by _currentItem.
 		if (_currentItem < _chest.NumberOfNewCats.Length)
 		{
-			item = (Instantiate(NewCatItem, Vector3.zero, Quaternion.identity)).transform;
+			item = Instantiate(NewCatItem, Vector3.zero, Quaternion.identity).transform;
 			_items[_currentItem] = item.GetComponent<RewardItem>();
 			_items[_currentItem].Create(1, _chest.NewCats[_currentItem]);
 		}

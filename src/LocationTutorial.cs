@@ -67,11 +67,11 @@ public class LocationTutorial : MonoBehaviour
     public void HideTutorialComic()
     {
         // Both chairs drop 12 units back to the first chair's height, the second 0.1 s later.
-        var worldpos = _controller.Chairs[0].transform.localPosition.y;
+        var chairY = _controller.Chairs[0].transform.localPosition.y;
         _controller.Chairs[0].transform.localPosition += new Vector3(0, 12, 0);
         _controller.Chairs[1].transform.localPosition += new Vector3(0, 12, 0);
-        LeanTween.moveLocalY(_controller.Chairs[0].gameObject, worldpos, 1f).setEaseInOutQuint();
-        LeanTween.moveLocalY(_controller.Chairs[1].gameObject, worldpos, 1f).setDelay(.1f).setEaseInOutQuint();
+        LeanTween.moveLocalY(_controller.Chairs[0].gameObject, chairY, 1f).setEaseInOutQuint();
+        LeanTween.moveLocalY(_controller.Chairs[1].gameObject, chairY, 1f).setDelay(.1f).setEaseInOutQuint();
         _controller.Chairs[0].gameObject.SetActive(true);
         _controller.Chairs[1].gameObject.SetActive(true);
         TutorialChairsPopup.Show();
@@ -101,15 +101,15 @@ public class LocationTutorial : MonoBehaviour
             var n = _controller.GetNumberOfOpenedCats();
             // Starts at a random open cat and walks the ring once, so each cat is checked at most
             // once; with no open cats the range is empty and nothing is shown.
-            var random = Random.Range(0, n);
+            var catIndex = Random.Range(0, n);
             for (var i = 0; i < n; i++)
             {
-                if (!_controller.GetLocationCat(random).IsBusy() && !_controller.GetLocationCat(random).IsWorking())
+                if (!_controller.GetLocationCat(catIndex).IsBusy() && !_controller.GetLocationCat(catIndex).IsWorking())
                 {
-                    _controller.GetLocationCat(random).ChestBubbles.Show(_controller.GetLocationCat(random));
+                    _controller.GetLocationCat(catIndex).ChestBubbles.Show(_controller.GetLocationCat(catIndex));
                     break;
                 }
-                random = (random + 1) % n;
+                catIndex = (catIndex + 1) % n;
             }
         });
     }
@@ -158,11 +158,11 @@ public class LocationTutorial : MonoBehaviour
     public void HideConnectedMap()
     {
         var locationProgress = _composer.LocationProgress.GetComponent<RectTransform>();
-        Vector3 v1 = locationProgress.transform.position;
+        Vector3 homePosition = locationProgress.transform.position;
 
         // Flies the progress widget in from the world origin back to its normal place.
         locationProgress.transform.position = Vector3.zero;
-        LeanTween.move(locationProgress.gameObject, v1, 0.8f);
+        LeanTween.move(locationProgress.gameObject, homePosition, 0.8f);
     }
 
     public void StartTutorialEvent()

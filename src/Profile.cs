@@ -193,7 +193,7 @@ public class Profile : IProfile
 			Initialize();
 			return;
 		}
-		Profile p = JsonUtility.FromJson<Profile>(profile)  as Profile;
+		Profile p = JsonUtility.FromJson<Profile>(profile);
 		// The area count in code is compared with the stored one; on a mismatch arrays are
 		// resized, old areas copied and new ones given defaults.
 		if(this._numberOfLocations == p._numberOfLocations)

@@ -71,8 +71,8 @@ public class RewardItem : MonoBehaviour
             CatSpine.skeletonDataAsset = _cat.CatSkeleton;
             CatSpine.Initialize(true);
         }
-        var start = new Vector3(x, y, (-4.3f));
-        var end = new Vector3(0f, 0f, (-4.3f));
+        var start = new Vector3(x, y, -4.3f);
+        var end = new Vector3(0f, 0f, -4.3f);
         _targetPosition = _transform.position;
         _transform.position = start;
         gameObject.SetActive(true);
@@ -115,7 +115,7 @@ public class RewardItem : MonoBehaviour
         var start = _transform.position;
         var end = _targetPosition;
         // Offset 0.3 toward negative z from its resting spot.
-        end.z += (-0.3f);
+        end.z -= 0.3f;
         LeanTween.value(gameObject, (value) =>
         {
             _transform.position = start + (end - start) * value;
@@ -232,7 +232,7 @@ public class RewardItem : MonoBehaviour
             {
                 var imageAnimator = GetComponentInChildren<ImageAnimator>();
                 imageAnimator?.StartAnimation();
-                var targetCoinPosition = locCat.transform.position;
+                var targetCatPosition = locCat.transform.position;
                 Vector3 initialPosition = _transform.position;
                 var currentCount = ServiceLocator.Instance.Profile.GetCatCount(ServiceLocator.Instance.LocationLoader.GetLocationId(),
                                                                                 _cat.CatID);
@@ -251,16 +251,16 @@ public class RewardItem : MonoBehaviour
                     cat.skeletonDataAsset = _cat.CatSkeleton;
                     cat.Initialize(true);
                     if (Random.Range(0, 100) > 50)
-                        LeanTween.moveX(cat.gameObject, targetCoinPosition.x, 1f).setEaseInOutCubic()
+                        LeanTween.moveX(cat.gameObject, targetCatPosition.x, 1f).setEaseInOutCubic()
                            .setDelay(i * 0.1f + Random.Range(0f, 0.2f));
                     else
-                        LeanTween.moveX(cat.gameObject, targetCoinPosition.x, 1f).setEaseInOutCirc()
+                        LeanTween.moveX(cat.gameObject, targetCatPosition.x, 1f).setEaseInOutCirc()
                            .setDelay(i * 0.1f + Random.Range(0f, 0.2f));
                     if (Random.Range(0, 100) > 50)
-                        LeanTween.moveY(cat.gameObject, targetCoinPosition.y, 1f).setEaseInOutCubic()
+                        LeanTween.moveY(cat.gameObject, targetCatPosition.y, 1f).setEaseInOutCubic()
                            .setDelay(i * 0.1f + Random.Range(0f, 0.2f));
                     else
-                        LeanTween.moveY(cat.gameObject, targetCoinPosition.y, 1f).setEaseInOutCirc()
+                        LeanTween.moveY(cat.gameObject, targetCatPosition.y, 1f).setEaseInOutCirc()
                            .setDelay(i * 0.1f + Random.Range(0f, 0.2f));
                     LeanTween.delayedCall(i * 0.1f, () =>
                     {
@@ -293,7 +293,7 @@ public class RewardItem : MonoBehaviour
 
         // Cancels the MoveTo bobbing loops, which would otherwise fight the centring move.
         LeanTween.cancel(gameObject);
-        LeanTween.move(gameObject, new Vector3(0f, 0f, (-4.3f)), 0.8f).setEaseInOutQuad();
+        LeanTween.move(gameObject, new Vector3(0f, 0f, -4.3f), 0.8f).setEaseInOutQuad();
         LeanTween.scale(gameObject, Vector3.one, 0.9f).setEaseInOutCubic().setOnComplete(() =>
         {
             GetComponentInChildren<ImageAnimator>()?.StartAnimation();
@@ -318,7 +318,6 @@ public class RewardItem : MonoBehaviour
             ServiceLocator.Instance.LocationLoader.GetLocationController().SpawnNewCat(_cat.CatID);
             var targetMapPiecePosition = ServiceLocator.Instance.MainCamera.ScreenToWorldPoint(new Vector3(0.1f * Screen.width, Screen.height * 0.95f, 5f));
             var DurationDeployMap = 1f;
-            Vector3 initialPosition = _transform.position;
             if(ServiceLocator.Instance.TutorialController.CurrentStep()==0)
             {
                 targetMapPiecePosition = targetMapPiecePosition + new Vector3(0f, -0.2f, 0f);
