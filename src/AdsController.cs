@@ -63,12 +63,12 @@ public class AdsController : MonoBehaviour
 		// paying.
 		if (!_disabled && (DateTime.Now - _lastAdsTime).TotalMinutes >= 2)
 		{
-			PlayerType num = ServiceLocator.Instance.Profile.IsPlayerPaying();
-			if (num == PlayerType.Unknown)
+			PlayerType playerType = ServiceLocator.Instance.Profile.IsPlayerPaying();
+			if (playerType == PlayerType.Unknown)
 			{
 				DordevelLocator.getPlugin().ShowWA();
 			}
-			else if (num == PlayerType.Free)
+			else if (playerType == PlayerType.Free)
 			{
 				DordevelLocator.getPlugin().ShowInterstitial();
 			}

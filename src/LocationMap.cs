@@ -5,9 +5,6 @@ public class LocationMap : MonoBehaviour {
 	public Image MapBackground;
 	public Image[] MapPieces;
 
-	public LocationMap() {
-	}
-	
 	public void Show(int locationId) {
 		Location location = ServiceLocator.Instance.ResourceLoader.GetLocation(locationId, 0);
 		Cat[] catsList = location.CatsList;

@@ -80,17 +80,17 @@ public class NotificationController : MonoBehaviour
         if (timer.ChestRarity == 0)
             return;
 
-        double seconds = timer.TimeEnd;
+        double timeEnd = timer.TimeEnd;
         double currentTime = ServiceLocator.Instance.TimeController.GetCurrentTime();
 
         // No notification for chests ending within 30 seconds.
-        if (seconds - currentTime > 30)
+        if (timeEnd - currentTime > 30)
         {
             LocalNotification.CancelNotification(_workNotificationId);
 
             _workNotificationId = LocalNotification.SendNotification(
                 0,
-                (long)(seconds - currentTime),
+                (long)(timeEnd - currentTime),
                 LocalManager.Ru ? "Котики открыли сундук!" : "Cats opened the chest!",
                 LocalManager.Ru ? "Заходи в игру, собери награду!" : "Come claim the rewards!",
                 LocalNotification.AndroidSmallIcon.Chest,

@@ -55,7 +55,7 @@ public class PopupComicPage : MonoBehaviour
 		LeanTween.cancel(ContinueButton.gameObject);
 		// The label's fade also starts from the button's alpha, keeping them in step.
 		float startAlpha = ContinueButton.color.a;
-		float targetAlpha = (!show) ? 0 : 1;
+		float targetAlpha = show ? 1 : 0;
 		LeanTween.value(ContinueButton.gameObject, delegate(float v)
 		{
 			ContinueButton.color = new Color(1f, 1f, 1f, v);

@@ -54,8 +54,8 @@ public class StaticValues
 
     public static void LogBallanceVersion()
     {
-        int num = 0;
-        Amplitude.Instance.logEvent("Ballance_Version", new Dictionary<string, object> { { "version", num } });
+        int version = 0;
+        Amplitude.Instance.logEvent("Ballance_Version", new Dictionary<string, object> { { "version", version } });
     }
 
     public static int GetVASkipAmount()

@@ -9,7 +9,7 @@ namespace Minigame.Scratch
     /// </summary>
     public class ScratchCell : MonoBehaviour, IPointerUpHandler
     {
-        private bool _isActive = false;
+        private bool _isScratching = false;
         private Vector3 _lastPoint = Vector3.zero;
         private bool _activated = false;
         private int _cellValue;
@@ -43,7 +43,7 @@ namespace Minigame.Scratch
 
             if (_activated)
             {
-                _isActive = true;
+                _isScratching = true;
                 LeanTween.alpha(gameObject, 0f, 2.5f)
                     .setEaseInOutSine();
             }
@@ -57,17 +57,17 @@ namespace Minigame.Scratch
 
         private void OnMouseExit()
         {
-            _isActive = false;
+            _isScratching = false;
         }
 
         void IPointerUpHandler.OnPointerUp(PointerEventData eventData)
         {
-            _isActive = false;
+            _isScratching = false;
         }
 
         public void Update()
         {
-            if (_isActive)
+            if (_isScratching)
             {
                 var newPoint = Input.mousePosition;
 
